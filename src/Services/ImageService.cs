@@ -1,0 +1,67 @@
+using Newtonsoft.Json.Linq;
+using Brirero.Pilot.DocumentScanner;
+using Belrelor;
+using Belrelor.Records;
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Security.Claims;
+using WebServices.Models;
+
+namespace WebServices.Services
+{
+    class ImageService : IWebService
+    {
+        public string Route(ManagedPWS pws, string method, JToken data, ClaimsPrincipal claimsPrincipal)
+        {
+            if (data == null)
+                return Responses.CreateError("Bad Request");
+
+            if (method.Equals("AddImage", System.StringComparison.InvariantCultureIgnoreCase))
+            {
+                return AddImage(pws, data);
+            }
+
+            return WebServices.Responses.CreateError("Bad Request");
+        }
+
+        private string AddImage(ManagedPWS pws, JToken data)
+        {
+            var request = data.ToObject<ImageData>();
+            if (request == null)
+                return Responses.CreateError(ImageStatusCode.BadRequest, "No data given");
+
+            if (string.IsNullOrEmpty(request.Name))
+                return Responses.CreateError(ImageStatusCode.BadRequest, "No name given");
+
+            if (string.IsNullOrEmpty(request.ImageBytes))
+                return Responses.CreateError(ImageStatusCode.BadRequest, "No image bytes given");
+
+            var imgm = ManagedMMD.MakeMMD((int)pws.dbapl, ManagedGlobalDatabases.ImageFile((int)pws.dbapl));
+
+            var b64 = Convert.FromBase64String(request.ImageBytes);
+
+            //Some images are not storable, this is how we check
+            try
+            {
+                using (MemoryStream img1 = new MemoryStream(b64))
+                {
+                    using (MemoryStream img2 = new MemoryStream())
+                    {
+                        Image.FromStream(img1, false, true).Save(img2, ImageFormat.Png);
+
+                        var bts = img2.ToArray();
+                        ImageScanningService.FillData(imgm, bts, request.Name, request.Description, "png");
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            Belrelor.Image.ImageManagementService.FileImage(pws, imgm);
+            return Responses.Success;
+        }
+    }
+}
