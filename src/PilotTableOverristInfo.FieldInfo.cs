@@ -1,4 +1,3 @@
-using Microsoft.OData.Core;
 using Microsoft.OData.Edm;
 using System;
 using WebServices.Models.OData;
@@ -66,7 +65,7 @@ namespace WebServices
 		// Used when overriding TableDAD properties to link to a second layer OData entity
 		public bool IsCollection { get; set; } = true;
 
-		public RelationOverride(bool isCollection)
+		public RelationOverride(bool isCollection = true)
 		{
 			this.IsCollection = isCollection;
 		}

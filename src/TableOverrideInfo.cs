@@ -22,7 +22,7 @@ namespace WebServices
 		public PrimaryModules PilotModules { get; } // Used to give callback access to Pilot tables
 
 		// Setting field to null indicates no filtering by ownership
-		public Func<FileEntry, Summus.ManagedMMD, PilotODataContext, bool> OwnershipFilter { get; private set; }
+		public Func<FileEntry, Belrelor.ManagedMMD, PilotODataContext, bool> OwnershipFilter { get; private set; }
 
 
 
@@ -72,7 +72,7 @@ namespace WebServices
 			return this;
 		}
 
-		public TableOverrideInfo AddOwnershipFilter(Func<FileEntry, Summus.ManagedMMD, PilotODataContext, bool> filter)
+		public TableOverrideInfo AddOwnershipFilter(Func<FileEntry, Belrelor.ManagedMMD, PilotODataContext, bool> filter)
 		{
 			OwnershipFilter = filter;
 			return this;

@@ -2,7 +2,7 @@ using DAD;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Pilot.Direct;
-using Summus;
+using Belrelor;
 using System;
 using System.Collections.Generic;
 using System.IdentityModel.Tokens.Jwt;
@@ -33,6 +33,7 @@ namespace WebServices {
 				{ "inventory", new InventoryService() },
 				{ "name", new NameService() },
 				{ "system", new SystemService() },
+				{ "purchaseInvoice", new PurcahseInvoiceService() },
 			};
 
 		private static bool? logWeb;
@@ -51,7 +52,7 @@ namespace WebServices {
 			}
 		}
 
-		public static string ReceiveRequest(Summus.ManagedPWS web_pws, string request) {
+		public static string ReceiveRequest(Belrelor.ManagedPWS web_pws, string request) {
 			try {
 				var jsonRequest = JObject.Parse(request);
 				var function    = jsonRequest["function"]?.ToObject<RequestFunction>();
@@ -131,18 +132,18 @@ namespace WebServices {
 			return false;
 		}
 
-		private static Summus.ManagedPWS SetupOperationPWS(Summus.ManagedPWS web_pws) {
-			var operation_pws = Summus.ManagedPWS.Create(web_pws);
+		private static Belrelor.ManagedPWS SetupOperationPWS(Belrelor.ManagedPWS web_pws) {
+			var operation_pws = Belrelor.ManagedPWS.Create(web_pws);
 			operation_pws.InUse += 1;
 			operation_pws.Control14 |= PwsControl14Flags.fPwsVersionStamp;
-			Summus.ManagedPWS.SetCurent(operation_pws);
+			Belrelor.ManagedPWS.SetCurent(operation_pws);
 			return operation_pws;
 		}
 
-		private static void CleanupOperationPWS(Summus.ManagedPWS web_pws, Summus.ManagedPWS oppws) {
+		private static void CleanupOperationPWS(Belrelor.ManagedPWS web_pws, Belrelor.ManagedPWS oppws) {
 			oppws.InUse -= 1;
-			Summus.ManagedPWS.Destroy(oppws, null);
-			Summus.ManagedPWS.SetCurent(web_pws);
+			Belrelor.ManagedPWS.Destroy(oppws, null);
+			Belrelor.ManagedPWS.SetCurent(web_pws);
 		}
 	}
 

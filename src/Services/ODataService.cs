@@ -155,7 +155,7 @@ namespace WebServices.Services
             // ToArray copies the whole buffer regardless of stream position, so no rewind is
             // needed here, unlike in Get.
             var memStream = new MemoryStream();
-            var message = new InMemoryMessage { Stream = memStream };
+            IODataResponseMessage message = new InMemoryMessage { Stream = memStream };
             var settings = new ODataMessageWriterSettings() { };
             var messageWriter = new ODataMessageWriter(message, settings, edmModel);
             messageWriter.WriteMetadataDocument();
@@ -169,7 +169,7 @@ namespace WebServices.Services
         public string GetServiceDocument(ClaimsPrincipal claimsPrincipal)
         {
             var memStream = new MemoryStream();
-            var message = new InMemoryMessage { Stream = memStream };
+            IODataResponseMessage message = new InMemoryMessage { Stream = memStream };
             var settings = new ODataMessageWriterSettings() { ODataUri = new ODataUri { ServiceRoot = serviceRoot } };
             var textWriter = new ODataMessageWriter(message,settings);
             var serviceDoc = ODataUtils.GenerateServiceDocument(edmModel);
@@ -212,7 +212,7 @@ namespace WebServices.Services
 
                 var memStream = new MemoryStream();
 
-                var message = new InMemoryMessage { Stream = memStream };
+                IODataResponseMessage message = new InMemoryMessage { Stream = memStream };
                 var settings = new ODataMessageWriterSettings() { ODataUri = new ODataUri { ServiceRoot = serviceRoot } };
                 var messageWriter = new ODataMessageWriter(message, settings, edmModel);
                 translator.RunPostInContext(uri, messageWriter, content);
@@ -259,7 +259,7 @@ namespace WebServices.Services
 
                 var memStream = new MemoryStream();
 
-                var message = new InMemoryMessage { Stream = memStream };
+                IODataResponseMessage message = new InMemoryMessage { Stream = memStream };
                 var settings = new ODataMessageWriterSettings() { ODataUri = new ODataUri { ServiceRoot = serviceRoot } };
                 var messageWriter = new ODataMessageWriter(message, settings, edmModel);
                 translator.RunGetInContext(uri, messageWriter);

@@ -36,7 +36,7 @@ namespace WebServices.Models.Enums {
     /// Only exact single-bit values match. A combined value such as 0x03 (OZ|TN) is not split and
     /// yields LB.
     /// </summary>
-    public static UnitOfMeasure FromCode(int uomCode) {
+    public static UnitOfMeasure FromCode(this int uomCode) {
       switch (uomCode) {
         case 0x00: return UnitOfMeasure.LB;
         case 0x01: return UnitOfMeasure.OZ;
@@ -60,7 +60,7 @@ namespace WebServices.Models.Enums {
     /// Round-trips with FromCode(int): BAG encodes to 0x800 and decodes back to BAG. LB and any
     /// unlisted enum value both encode as 0x00.
     /// </summary>
-    public static ushort ToUInt16Code(UnitOfMeasure uom) {
+    public static ushort ToUInt16Code(this UnitOfMeasure uom) {
 
       switch (uom) {
         case UnitOfMeasure.LB: return 0x00;

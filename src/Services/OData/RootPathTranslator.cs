@@ -372,7 +372,7 @@ namespace WebServices.Services.OData
                 {
                     unsafe
                     {
-                        var indexStruct = Index.OpenIndex(context.DBcur, (ushort) FileEntry.Id, index.IndexNum);
+                        var indexStruct = Belrelor.Index.OpenIndex(context.DBcur, (ushort) FileEntry.Id, index.IndexNum);
                         if (indexStruct != IntPtr.Zero)
                         {
                             var foundDMA = Record.IndexBest(context.DBcur, indexStruct, val);

@@ -26,7 +26,7 @@ namespace WebServices.Services.OData.Filter.Visitors
             return PilotProcessor.Create((QueryRangeVariables vars) =>
                 {
                     Entity entity = varProc.Process(vars);
-                    return entity.Run((Summus.ManagedMMD r) =>
+                    return entity.Run((Belrelor.ManagedMMD r) =>
                     {
                         // Elastic fields are tried first, so a name present in both maps is read
                         // as text.
