@@ -146,7 +146,7 @@ namespace WebServices.Services
             ulong dmaName = GetName(pws, nameOrId);
             if (dmaName != 0)
             {
-                return Responses.CreateSuccess(JObject.FromObject(SelectName(pws, dmaName)));
+                return Responses.CreateSuccess(JObject.FromObject(SelectName(pws, DmaManagement.GetARDMA(pws, dmaName))));
             }
             return Responses.CreateError(ServiceStatusCode.DoesNotExist, "Name '" + nameOrId + "' could not be found.");
         }

@@ -50,7 +50,7 @@ namespace WebServices.Services
         /// Relative path, so it resolves against the process's current directory, like the other
         /// DataModel paths below.
         /// </summary>
-        const string overridesPath = "DataModel\\ODataBuilder.Overrides.Generated.cs";
+        static readonly string overridesPath = Path.Combine("DataModel", "ODataBuilder.Overrides.Generated.cs");
 
         public ODataService(Dictionary<string, List<FileEntry>> rawEntityTypes)
         {
@@ -88,9 +88,9 @@ namespace WebServices.Services
                     CollectionOverrideExport.Export(entityTypes, overridesPath);
                 }
 
-                builder.SaveJson("DataModel\\PilotTables.json");
+                builder.SaveJson(Path.Combine("DataModel", "PilotTables.json"));
 
-                WriteModelToCsdl(edmModel, "DataModel\\csdl.xml");
+                WriteModelToCsdl(edmModel, Path.Combine("DataModel", "csdl.xml"));
             }
             catch (Exception ex)
             {

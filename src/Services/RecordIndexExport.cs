@@ -20,7 +20,7 @@ using WebServices.Models.OData;
 
 namespace WebServices.Services
 {
-    class RecordIndexExport
+    public class RecordIndexExport
     {
         /// <summary>
         /// Maps raw record names, matched case-sensitively, to the class-name prefixes used in the
