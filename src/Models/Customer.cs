@@ -35,18 +35,18 @@ namespace WebServices.Models
 	internal class Phone
 	{
 		public string Label { get; set; }
-		public string Country { get; internal set; }
-		public string Telephone { get; internal set; }
-		public string Extension { get; internal set; }
+		public string Country { get; set; }
+		public string Telephone { get; set; }
+		public string Extension { get; set; }
 	}
 
 	internal class Address
 	{
-		public List<string> Streets { get; internal set; }
-		public string City { get; internal set; }
-		public string State { get; internal set; }
-		public string Zip { get; internal set; }
-		public string Country { get; internal set; }
+		public List<string> Streets { get; set; }
+		public string City { get; set; }
+		public string State { get; set; }
+		public string Zip { get; set; }
+		public string Country { get; set; }
 	}
 
 	internal class NameEntity 

@@ -1,5 +1,5 @@
 /*
- * Search input made of a keyword list and a ById flag, both set only within this assembly.
+ * Search input made of a keyword list and a ById flag, both filled from the request.
  */
 using System.Collections.Generic;
 
@@ -7,7 +7,7 @@ namespace WebServices.Models
 {
 	internal class Search
 	{
-		public List<string> Keywords { get; internal set; }
-		public bool ById { get; internal set; }
+		public List<string> Keywords { get; set; }
+		public bool ById { get; set; }
 	}
 }

@@ -61,7 +61,7 @@ namespace WebServices.Services
                 if (search.ById)
                 {
                     var iix = ManagedGlobalDatabases.InventoryIx1((int)db);
-                    var b = Encoding.ASCII.GetBytes(keyword.ToUpper());
+                    var b = Encoding.ASCII.GetBytes(keyword.ToUpper().PadRight(40, '\0'));
                     ulong resultAddr = WebServices.Native.Record.IndexBest(db, iix.Native, b);
                     if (string.Equals(Encoding.ASCII.GetString(b, 0, Helpers.Strlen(b)), keyword, System.StringComparison.InvariantCultureIgnoreCase))
                     {
@@ -75,7 +75,7 @@ namespace WebServices.Services
                     short step = 0;
                     while(true)
                     {
-                        var b = Encoding.ASCII.GetBytes(keyword.ToUpper());
+                        var b = Encoding.ASCII.GetBytes(keyword.ToUpper().PadRight(40, '\0'));
                         ulong k = Record.IndexStep(db, iix.Native, b, step);
                         if (k == 0 || string.Compare(Encoding.ASCII.GetString(b, 0, Helpers.Strlen(b)), 0, keyword, 0, kwLength, true) != 0)
                             break;

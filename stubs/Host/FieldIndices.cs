@@ -44,6 +44,8 @@ namespace Belrelor.Records.FieldIndices
 		{
 			public static int OnHand => 0;
 			public static int UnitOfMeasure => 8;
+			/// <summary>Day the lot came in, as days from 1 January 1900.</summary>
+			public static int Received => 10;
 			/// <summary>On-hand quantity, scaled by 10000.</summary>
 			public static long GetOnHand(ManagedMMD record) => record.GetFixedField64(OnHand);
 			public static ushort GetUnitOfMeasure(ManagedMMD record) => record.GetFixedField16(UnitOfMeasure);

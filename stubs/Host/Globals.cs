@@ -83,6 +83,7 @@ namespace Belrelor
 			RecordStore.Files[Inventory].Fixed["Onhand"] = (InventoryFields.FixedFields.Onhand, 4, 8);
 			RecordStore.Files[Lot].Fixed["OnHand"] = (LotFields.FixedFields.OnHand, 4, 8);
 			RecordStore.Files[Lot].Fixed["UnitOfMeasure"] = (LotFields.FixedFields.UnitOfMeasure, 2, 2);
+			RecordStore.Files[Lot].Fixed["Received"] = (LotFields.FixedFields.Received, 0xA, 2);
 
 			RecordStore.Files[Name].Indexes[1] = ("IdNumber", new[] { (int)NameFields.Fields.IdNumber }, false);
 			RecordStore.Files[Ar].Indexes[1] = ("UserName", new[] { (int)AccountsReceivableFields.Fields.UserName }, false);

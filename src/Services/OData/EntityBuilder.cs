@@ -237,18 +237,19 @@ namespace WebServices.Services.OData
 
         public bool HandleEntity(Microsoft.OData.ODataWriter odataWriter, FileEntry fileEntry, IEntityItem entityItem,
             ushort dbcur,
-            ulong dma)
+            ulong dma, bool write = true)
         {
             ManagedMMD fileRecord = default;
             try
             {
                 // The record is loaded here and freed in finally whatever happens. A load with no
                 // native handle writes nothing and returns false, and so does a record the filter
-                // rejects.
+                // rejects. With write false, a matching record is only counted.
                 fileRecord = ManagedMMD.GetMMD(dbcur, dma);
                 if (fileRecord.Native != IntPtr.Zero && FilterEntity(entityItem, dma, fileRecord))
                 {
-                    HandleEntity(odataWriter, fileEntry, entityItem, fileRecord);
+                    if (write)
+                        HandleEntity(odataWriter, fileEntry, entityItem, fileRecord);
                     return true;
                 }
             }

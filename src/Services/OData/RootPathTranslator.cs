@@ -171,8 +171,8 @@ namespace WebServices.Services.OData
                 odataWriter.Write(start, () =>
                 {
                     // Same skip and top scheme as the count branch, except count grows only when
-                    // HandleEntity returns true. HandleEntity is also called for records reached
-                    // while count is still negative.
+                    // HandleEntity returns true. Records matched while count is still negative
+                    // are skipped, not written.
                     long count = odataUri.Skip.HasValue ? -odataUri.Skip.Value : 0;
                     ulong addressDMA = FileEntry.MasterLinkDMA;
                     while (addressDMA != 0)
@@ -182,7 +182,7 @@ namespace WebServices.Services.OData
                             var mle = MasterListElement.GetMLE(context.DBcur, addressDMA);
                             if (mle.ML_rcdDMA != 0 && entityBuilder.HandleEntity(odataWriter,
                                 currentFileEntry,
-                                rootEntity, context.DBcur, addressDMA))
+                                rootEntity, context.DBcur, addressDMA, count >= 0))
                             {
                                 count++;
                             }
