@@ -8,7 +8,6 @@ using System.Linq;
 using Microsoft.OData;
 using Microsoft.OData.Edm;
 using Microsoft.OData.UriParser;
-using WebServices.Models.OData;
 
 namespace WebServices.Services.OData.Filter.Visitors
 {
@@ -41,19 +40,9 @@ namespace WebServices.Services.OData.Filter.Visitors
 
         public override IPilotProcessor<long> Visit(SingleValuePropertyAccessNode nodeIn)
         {
-            var entityProc = nodeIn.Source.Accept(new EntityQueryNodeVisitor());
-            return PilotProcessor.Create((QueryRangeVariables vars) =>
-            {
-                Entity entity = entityProc.Process(vars);
-                return entity.Run(r =>
-                {
-                    if (entity.FileEntry.ElasticProperties.TryGetValue(nodeIn.Property.Name, out ElasticFieldDef elastic))
-                        return elastic.GetEnumValues(r, null).Aggregate(0L, (all, bit) => all | (uint)bit);
-                    if (entity.FileEntry.FixedProperties.TryGetValue(nodeIn.Property.Name, out FixedFieldDef fixedField))
-                        return Convert.ToInt64(fixedField.GetValue(r));
-                    return 0L;
-                });
-            });
+            return EntityQueryNodeVisitor.ReadProperty(nodeIn,
+                (elastic, r) => elastic.GetEnumValues(r, null).Aggregate(0L, (all, bit) => all | (uint)bit),
+                (fixedField, r) => Convert.ToInt64(fixedField.GetValue(r)));
         }
     }
 }

@@ -5,7 +5,6 @@
 using System;
 using Microsoft.OData.Edm;
 using Microsoft.OData.UriParser;
-using WebServices.Models.OData;
 
 namespace WebServices.Services.OData.Filter.Visitors
 {
@@ -20,19 +19,9 @@ namespace WebServices.Services.OData.Filter.Visitors
 
         public override IPilotProcessor<long> Visit(SingleValuePropertyAccessNode nodeIn)
         {
-            var entityProc = nodeIn.Source.Accept(new EntityQueryNodeVisitor());
-            return PilotProcessor.Create((QueryRangeVariables vars) =>
-            {
-                Entity entity = entityProc.Process(vars);
-                return entity.Run(r =>
-                {
-                    if (entity.FileEntry.ElasticProperties.TryGetValue(nodeIn.Property.Name, out ElasticFieldDef elastic))
-                        return Convert.ToInt64(elastic.GetValue(r, null) ?? 0L);
-                    if (entity.FileEntry.FixedProperties.TryGetValue(nodeIn.Property.Name, out FixedFieldDef fixedField))
-                        return fixedField.GetIntegralValue(r);
-                    return 0L;
-                });
-            });
+            return EntityQueryNodeVisitor.ReadProperty(nodeIn,
+                (elastic, r) => Convert.ToInt64(elastic.GetValue(r, null) ?? 0L),
+                (fixedField, r) => fixedField.GetIntegralValue(r));
         }
     }
 }
