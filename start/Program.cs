@@ -114,13 +114,17 @@ public static class ExampleHost
 		return entityTypes;
 	}
 
+	/// <summary>Writes the field-index C# file for the entity types, one file entry a record file.</summary>
+	public static void ExportIndexes(Dictionary<string, List<FileEntry>> entityTypes, string path)
+		=> RecordIndexExport.Export(entityTypes.ToDictionary(e => e.Key, e => e.Value[0]), path);
+
 	public static void Main(string[] args)
 	{
 		var dir = AppContext.BaseDirectory;
 		var entityTypes = Start(Path.Combine(dir, "settings.json"), Path.Combine(dir, "data.json"));
 		if (args.Length == 2 && args[0] == "--export-indexes")
 		{
-			RecordIndexExport.Export(entityTypes.ToDictionary(e => e.Key, e => e.Value[0]), args[1]);
+			ExportIndexes(entityTypes, args[1]);
 			return;
 		}
 		var input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using Microsoft.CodeAnalysis.CSharp;
 using Newtonsoft.Json.Linq;
-using WebServices.Services;
 using Xunit;
 
 namespace WebServices.Tests
@@ -61,7 +60,7 @@ namespace WebServices.Tests
 		public void ExportWritesTheFieldIndexClassesAsCSharp()
 		{
 			string path = Path.Combine(Path.GetTempPath(), "FieldIndices.Generated.cs");
-			RecordIndexExport.Export(Web.EntityTypes.ToDictionary(e => e.Key, e => e.Value[0]), path);
+			ExampleHost.ExportIndexes(Web.EntityTypes, path);
 			string code = File.ReadAllText(path);
 			Assert.Empty(CSharpSyntaxTree.ParseText(code).GetDiagnostics());
 			Assert.Contains("public class InventoryFields", code);
