@@ -1,6 +1,6 @@
 /*
  * Plain data holders for customers and new accounts, with simple validity checks. The Phone and
- * Address setters are internal, so only this assembly can fill them.
+ * Address setters are public, so they are filled from the request.
  */
 using System.Collections.Generic;
 

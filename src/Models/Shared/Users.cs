@@ -15,7 +15,8 @@ namespace Pilot.Shared.Models
 		InventoryMaintenance = 0x2,
 		TransactionJournal = 0x4,
 		GeneralJournalEntry = 0x8,
-		SalesOrderPro = 0x10
+		SalesOrderPro = 0x10,
+		AccountsPayable = 0x20
 	}
 
 	public class User
