@@ -32,6 +32,20 @@ namespace WebServices.Tests
 		}
 
 		[Fact]
+		public void RecordsAndGroupRowsWriteOnlyTheFieldsOfTheirTypes()
+		{
+			var names = Web.Ok("odata", "get", "NAMEs?$top=2")["value"];
+			Assert.Equal("Ames", (string)names[0]["City"]);
+			Assert.Null(names[0]["Telephone"]);
+			Assert.Null(Web.Ok("odata", "get", "ARs")["value"][0]["Password"]);
+			var phone = Web.Ok("odata", "get", "NAMEs('C1001')?$select=IdNumber&$expand=Phones")["Phones"][0];
+			Assert.Equal("555-0101", (string)phone["Telephone"]);
+			Assert.Null(phone["Flag"]);
+			var line = Web.Ok("odata", "get", "SOs?$select=OrderNumber&$expand=LineItems($select=OriginalQuantity;$expand=Inventory($select=Number))")["value"][0]["LineItems"][0];
+			Assert.Equal("CORN-101", (string)line["Inventory"]["Number"]);
+		}
+
+		[Fact]
 		public void FiltersCombineComparisonsAndDates()
 		{
 			Assert.Equal(new[] { "L-0002", "L-0003" }, Numbers("LOTs?$filter=Received ge 2026-11-01 and Received lt 2026-12-10&$select=Number"));

@@ -75,7 +75,7 @@ namespace WebServices.Services.OData
         }
 
         public (List<Microsoft.OData.ODataProperty> props, List<Action<Microsoft.OData.ODataWriter>> writeNested) MakeProps(IEntityItem entityItem, ManagedMMD recordMMD,
-            int? subIndex = null)
+            int? subIndex = null, string complexField = null)
         {
             var props = new List<Microsoft.OData.ODataProperty>();
             var writeNested = new List<Action<Microsoft.OData.ODataWriter>>();
@@ -106,22 +106,28 @@ namespace WebServices.Services.OData
             else
             {
                 // With everything selected, only fixed, elastic and calculated fields are
-                // produced; this branch adds no nested links.
-                foreach (var fixedField in currentFileEntry.FixedProperties.Values)
+                // produced; this branch adds no nested links. A record gets its fixed fields and
+                // the elastic fields with an EDM property and no group; a group row, named by
+                // complexField, gets only the elastic fields of that group.
+                if (complexField == null)
                 {
-                    var prop = FieldBuilder.MakeFixedField(fixedField, recordMMD);
-                    props.Add(prop);
+                    foreach (var fixedField in currentFileEntry.FixedProperties.Values)
+                    {
+                        var prop = FieldBuilder.MakeFixedField(fixedField, recordMMD);
+                        props.Add(prop);
+                    }
                 }
 
-                foreach (var elasticField in currentFileEntry.ElasticProperties.Values)
+                foreach (var elasticField in currentFileEntry.ElasticProperties.Values.Where(d =>
+                    d.EdmStructuralProperty != null && (complexField == null ? string.IsNullOrEmpty(d.ComplexField) : d.ComplexField == complexField)))
                 {
                     var prop = FieldBuilder.MakeElasticField(elasticField, recordMMD, subIndex);
                     props.Add(prop);
                 }
 
                 // Calculated fields come from the optional override info and are skipped when it
-                // or its table is missing.
-                if (currentFileEntry.OverrideInfo?.CalculatedProperties != null)
+                // or its table is missing, and in a group row.
+                if (complexField == null && currentFileEntry.OverrideInfo?.CalculatedProperties != null)
                 {
                     foreach (var calcField in currentFileEntry.OverrideInfo.CalculatedProperties.Values)
                     {
@@ -157,7 +163,7 @@ namespace WebServices.Services.OData
                                 TypeName = complexTypeDef.EdmType.FullName
                             };
 
-                            var (props, writeNested) = MakeProps(entityItem, recordMMD, i);
+                            var (props, writeNested) = MakeProps(entityItem, recordMMD, i, complexTypeDef.FieldName);
                             res.Properties = props;
 
                             odataWriter.Write(res, () =>
@@ -184,7 +190,7 @@ namespace WebServices.Services.OData
                         TypeName = complexTypeDef.TypeName
                     };
 
-                    var (props, writeNested) = MakeProps(entityItem, recordMMD);
+                    var (props, writeNested) = MakeProps(entityItem, recordMMD, null, complexTypeDef.FieldName);
                     res.Properties = props;
 
                     odataWriter.Write(res, () =>

@@ -108,10 +108,12 @@ namespace WebServices.Services.OData
         public static void MakeRelationProp(Microsoft.OData.ODataWriter odataWriter, PilotODataContext context,
             ManagedMMD recordMMD, RelationDef prop, IEntityItem relEntityItem, int? subIndex)
         {
+            // Inside a sub-item the relation is written as single, as the model declares it on a
+            // group type.
             odataWriter.Write(new ODataNestedResourceInfo
             {
                 Name = prop.PublicName,
-                IsCollection = prop.IsCollection
+                IsCollection = prop.IsCollection && subIndex == null
             }, () =>
             {
                 var relEntityBuilder = new EntityBuilder(context, prop.TargetFileEntry);
