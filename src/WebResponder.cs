@@ -60,7 +60,7 @@ namespace WebServices {
 					return Responses.CreateError("No function given.");
 
 				ClaimsPrincipal claimsprincipal;
-				var isLoginRequest = string.Equals(function.Class, "system", StringComparison.InvariantCultureIgnoreCase) && function.Method == "login";
+				var isLoginRequest = string.Equals(function.Class, "system", StringComparison.InvariantCultureIgnoreCase) && (function.Method == "login" || function.Method == "refresh");
 				if (!ConfirmDBConnection(jsonRequest, out claimsprincipal) && !isLoginRequest && Services.AuthenticationService.HasTokenService) {
 					if (LogWeb) Tile0.OutProbe("Incorrect db login from " + (jsonRequest["user"]?.Value<string>() ?? "no user"));
 					return Responses.CreateError("Incorrect db login");
@@ -70,14 +70,19 @@ namespace WebServices {
 					jsonRequest["user"] = "";
 					jsonRequest["password"] = "";
 					if (jsonRequest["token"] != null) jsonRequest["token"] = "";
-					Tile0.OutProbe(jsonRequest.ToString());
+					var logged = (JObject)jsonRequest.DeepClone();
+					if (isLoginRequest || function.Method == "login") logged["data"] = "";
+					Tile0.OutProbe(logged.ToString());
 				}
 
 				if (webServices.TryGetValue(function.Class, out var service)) {
 					var oppws = SetupOperationPWS(web_pws);
-					var response = service.Route(oppws, function.Method, (jsonRequest["data"] ?? jsonRequest["Content"]), claimsprincipal);
-					CleanupOperationPWS(web_pws, oppws);
-					return response;
+					try {
+						return service.Route(oppws, function.Method, (jsonRequest["data"] ?? jsonRequest["Content"]), claimsprincipal);
+					}
+					finally {
+						CleanupOperationPWS(web_pws, oppws);
+					}
 				}
 				Tile0.OutProbe("No service of type " + function.Class + ".");
 				return Responses.CreateError("No service of type " + function.Class + ".");

@@ -47,6 +47,7 @@ namespace WebServices.Native
 				}
 				findMem = findMem.Slice(index + 1);
 			}
+			findMem = findMem.Trim();
 			if (findMem.Length > 0)
 				flags.Add(findMem);
 

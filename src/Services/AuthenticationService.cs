@@ -84,6 +84,9 @@ namespace WebServices.Services {
 				catch (SecurityTokenInvalidSigningKeyException) {
 					return null;
 				}
+				catch (SecurityTokenException) {
+					return null;
+				}
 			}
 			return null;
 		}
@@ -104,6 +107,9 @@ namespace WebServices.Services {
 					return null;
 				}
 				catch (SecurityTokenInvalidSigningKeyException) {
+					return null;
+				}
+				catch (SecurityTokenException) {
 					return null;
 				}
 			}

@@ -62,8 +62,8 @@ namespace WebServices.Services
             }
             else
             {
-                newId = FindUniqueId(pws, newId);
                 newId = ModScrn.GetModscreenCounter(dbapl, "name", "id", 0, ManagedGlobal.StationIdP, newId);
+                newId = FindUniqueId(pws, newId);
                 nameMMD.PutField(NameFields.Fields.IdNumber, 0, newId);
                 ModScrn.PutModscreenCounter(dbapl, "name", "id", 0, ManagedGlobal.StationIdP, Acstuf.IncDoc(newId));
             }
@@ -124,7 +124,7 @@ namespace WebServices.Services
             }
             arMMD.PutField(AccountsReceivableFields.Fields.Newterms, 0, "COD");
 
-            arMMD.PutField(AccountsReceivableFields.Fields.OpenedDate, 0, DateTime.Now.ToString("yyyyddMM"));
+            arMMD.PutField(AccountsReceivableFields.Fields.OpenedDate, 0, DateTime.Now.ToString("yyyyMMdd"));
             arMMD.PutField(AccountsReceivableFields.Fields.AlphaName, 0, firstName);
             arMMD.PutRelation(AccountsReceivableFields.Rels.Name, 1, nameDMA);
             ulong customerDMA = ManagedMMD.SaveMMD(dbapl, arMMD.Native);

@@ -49,7 +49,8 @@ namespace WebServices.Services
                 {
                     using (MemoryStream img2 = new MemoryStream())
                     {
-                        Image.FromStream(img1, false, true).Save(img2, ImageFormat.Png);
+                        using (Image image = Image.FromStream(img1, false, true))
+                            image.Save(img2, ImageFormat.Png);
 
                         var bts = img2.ToArray();
                         ImageScanningService.FillData(imgm, bts, request.Name, request.Description, "png");
@@ -58,6 +59,8 @@ namespace WebServices.Services
             }
             catch (Exception)
             {
+                ManagedMMD.FreeMMD(imgm.Native);
+                return Responses.CreateError(ImageStatusCode.BadRequest, "Not a storable image");
             }
 
             Belrelor.Image.ImageManagementService.FileImage(pws, imgm);

@@ -73,9 +73,9 @@ namespace WebServices.Services
                     var kwLength = Math.Min(keyword.Length, 8);
                     var iix = ManagedGlobalDatabases.InventoryIx9((int)db);
                     short step = 0;
+                    var b = Encoding.ASCII.GetBytes(keyword.ToUpper().PadRight(40, '\0'));
                     while(true)
                     {
-                        var b = Encoding.ASCII.GetBytes(keyword.ToUpper().PadRight(40, '\0'));
                         ulong k = Record.IndexStep(db, iix.Native, b, step);
                         if (k == 0 || string.Compare(Encoding.ASCII.GetString(b, 0, Helpers.Strlen(b)), 0, keyword, 0, kwLength, true) != 0)
                             break;
@@ -224,7 +224,7 @@ namespace WebServices.Services
                         Native.SedSI.FromLotUOMf(ref qty_loct, uom, ref cost, relAddr, relation.Native, packType);
                         qty_loct = Math.Floor(qty_loct / 10000.0d);
 
-                        if (uom == "L")
+                        if (uom == "L" && soldBy > 0)
                         {
                             var l = (long)Math.Floor(qty_loct / soldBy);
                             qty += l;
@@ -311,7 +311,7 @@ namespace WebServices.Services
                     var record = ManagedMMD.GetMMD(db, k);
                     var flags = record.GetFieldString((ushort)IF.Fields.FlagString, 0);
 
-                    if (Strings.CheckFlagString(flags, "W,WEB,DRM"))
+                    if (Strings.CheckFlagString(flags, "W,WEB") && !Strings.CheckFlagString(flags, "DRM"))
                     {
                         JToken jobj;
                         if (CheckLots(db, record, out jobj))

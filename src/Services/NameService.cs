@@ -128,6 +128,7 @@ namespace WebServices.Services
 
             if (newAddr == 0)
             {
+                ManagedMMD.FreeMMD(winsert.Native);
                 return Responses.CreateError(ServiceStatusCode.GeneralError, "Could not add name");
             }
             var resultID = new JValue(winsert.GetFieldString(1, 0));
@@ -183,6 +184,8 @@ namespace WebServices.Services
                 return Responses.CreateError("Bad Request");
             }
             ulong existingDMA = DmaManagement.GetNameDMA(pws, associateName.NameID);
+            if (existingDMA == 0)
+                return Responses.CreateError($"Could not find name {associateName.NameID}");
 
             ulong customerDMA = DmaManagement.GetNameDMA(pws, associateName.CustomerID);
             if (customerDMA == 0)

@@ -382,6 +382,7 @@ namespace WebServices.Services
 							SalesOrder so2 = SalesOrderFromMMD(mmd);
 							return SetupLotInfo(pws, orderDMA, responseType, null, so2);
 						}
+						return Responses.CreateError(ServiceStatusCode.GeneralError, "Couldn't read the sales order to set up lot info.");
 					}
 					finally
 					{

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -21,6 +23,8 @@ namespace WebServices.Tests
 			Assert.Equal("Cal Newman", (string)stored["Names"][0]);
 			Assert.Equal("Fargo", (string)stored["Address"]["City"]);
 			Assert.False((bool)stored["IsDealer"]);
+			var account = Web.Ok("odata", "get", "ARs?$select=UserName,OpenedDate")["value"].Single(a => (string)a["UserName"] == "cal@insert.example");
+			Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), (string)account["OpenedDate"]);
 		}
 
 		[Fact]

@@ -34,9 +34,9 @@ namespace WebServices.Tests
 		}
 
 		[Fact]
-		public void AddImageFilesNothingForBytesThatAreNoImageAndRefusesMissingParts()
+		public void AddImageRefusesBytesThatAreNoImageAndMissingParts()
 		{
-			Assert.Equal("success", (string)Web.Call("image", "AddImage", new JObject { ["Name"] = "junk", ["ImageBytes"] = Convert.ToBase64String(new byte[] { 1, 2, 3, 4 }) })["status"]);
+			Assert.Equal("Not a storable image", Web.Error("image", "AddImage", new JObject { ["Name"] = "junk", ["ImageBytes"] = Convert.ToBase64String(new byte[] { 1, 2, 3, 4 }) }));
 			Assert.Null(StoredImage("junk"));
 			Assert.Equal("No name given", Web.Error("image", "AddImage", new JObject { ["ImageBytes"] = Bitmap() }));
 			Assert.Equal("No image bytes given", Web.Error("image", "AddImage", new JObject { ["Name"] = "empty" }));

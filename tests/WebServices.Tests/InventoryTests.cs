@@ -39,6 +39,7 @@ namespace WebServices.Tests
 			var corn = Assert.Single(Web.Ok("inventory", "select_quantities", new JObject { ["for"] = new JArray("CORN-101") }));
 			Assert.Equal(50.0, (double)corn["weight"]);
 			Assert.InRange((long)corn["quantity"], 1, 98);
+			Assert.Empty(Web.Ok("inventory", "select_quantities", new JObject { ["for"] = new JArray("WHEAT-303") }));
 			Assert.Equal(2, Web.Ok("inventory", "select_quantities", new JObject { ["since"] = 0 }).Count());
 		}
 

@@ -42,6 +42,7 @@ namespace WebServices.Tests
 			Assert.Contains("N0901", EndUserIds("C1002"));
 			Assert.Equal("warning: Already has end user.", (string)Link("associate_name", "N0901", "C1002", "endUser")["message"]);
 			Assert.Equal("Could not find name C7777", Web.Error(Link("associate_name", "N0901", "C7777", "endUser")));
+			Assert.Equal("Could not find name N7777", Web.Error(Link("associate_name", "N7777", "C1002", "endUser")));
 		}
 
 		[Fact]

@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using System.Text;
+using Belrelor;
 using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -30,6 +33,8 @@ namespace WebServices.Tests
 			var token = new JwtSecurityTokenHandler().ReadJwtToken((string)refreshed["AccessToken"]);
 			Assert.Equal("clerk", token.Claims.First(c => c.Type == "unique_name").Value);
 			Assert.Equal("success", (string)Web.Call("purchaseInvoice", "select_purchaseInvoice", new JObject { ["Id"] = "PI-500" }, (string)refreshed["AccessToken"])["status"]);
+			var expired = Token("example-access-signing-key-at-least-32-chars", DateTime.UtcNow.AddMinutes(-10));
+			Assert.Equal("success", (string)Web.Call("system", "refresh", Login()["RefreshToken"], expired)["status"]);
 		}
 
 		[Fact]
@@ -60,8 +65,8 @@ namespace WebServices.Tests
 		{
 			var search = new JObject { ["Keywords"] = new JArray("CORN") };
 			Assert.Equal("Incorrect db login", Web.Error(Web.Call("inventory", "select", search, Token("example-access-signing-key-at-least-32-chars", DateTime.UtcNow.AddMinutes(-10)))));
-			Assert.Equal("error", (string)Web.Call("inventory", "select", search, Token("a-different-key-that-is-also-32-chars-long", DateTime.UtcNow.AddHours(1)))["status"]);
-			Assert.Equal("error", (string)Web.Call("inventory", "select", search, (string)Login()["RefreshToken"])["status"]);
+			Assert.Equal("Incorrect db login", Web.Error(Web.Call("inventory", "select", search, Token("a-different-key-that-is-also-32-chars-long", DateTime.UtcNow.AddHours(1)))));
+			Assert.Equal("Incorrect db login", Web.Error(Web.Call("inventory", "select", search, (string)Login()["RefreshToken"])));
 			Assert.Equal("Incorrect db login", Web.Error(Web.Call("inventory", "select", search, "not a token")));
 		}
 
@@ -74,6 +79,39 @@ namespace WebServices.Tests
 			Assert.Equal("No service of type billing.", Web.Error("billing", "select", new JObject()));
 			Assert.Equal("No function given.", Web.Error("system", "logout", new JObject()));
 			Assert.Equal("Error parsing JSON.", Web.Error(JObject.Parse(Web.Raw("{\"function\": {"))));
+		}
+
+		[Fact]
+		public void AFailingHandlerRestoresTheWebWorkArea()
+		{
+			var pws = new ManagedPWS(1);
+			string refresh = "{\"function\":{\"Class\":\"system\",\"Method\":\"refresh\"},\"user\":\"webuser\",\"password\":\"webpass\",\"data\":\"not a token\"}";
+			Assert.StartsWith("Unknown error", Web.Error(JObject.Parse(WebResponder.ReceiveRequest(pws, refresh))));
+			Assert.Same(pws, ManagedPWS.Current);
+		}
+
+		[Fact]
+		public void TheWebLogLeavesOutLoginPasswordsAndTokens()
+		{
+			var logWeb = typeof(WebResponder).GetField("logWeb", BindingFlags.NonPublic | BindingFlags.Static);
+			var log = new StringWriter();
+			var probeLog = NativeShims.ProbeLog;
+			logWeb.SetValue(null, true);
+			NativeShims.ProbeLog = log;
+			try
+			{
+				Web.Ok("system", "refresh", Login()["RefreshToken"]);
+				Web.Ok("customer", "login", new JObject { ["UserName"] = "acme", ["password"] = "acme-pw" });
+			}
+			finally
+			{
+				logWeb.SetValue(null, false);
+				NativeShims.ProbeLog = probeLog;
+			}
+			Assert.Contains("\"refresh\"", log.ToString());
+			Assert.DoesNotContain("clerk-pass", log.ToString());
+			Assert.DoesNotContain("acme-pw", log.ToString());
+			Assert.DoesNotContain("eyJ", log.ToString());
 		}
 	}
 }
