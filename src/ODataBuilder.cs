@@ -158,10 +158,9 @@ namespace WebServices
                         {
                             // Reverses the scaling on write: 12.5 becomes 125000. The cast to long
                             // truncates toward zero, so 1.23456 gives 12345.6 and is stored as
-                            // 12345. value.Value must hold a boxed double; the unboxing cast
-                            // throws InvalidCastException for any other boxed type, including the
-                            // long that Json.NET keeps for an integer token.
-                            record.PutFixedField64(index, (long)(10000d*(double)value.Value));
+                            // 12345. Convert.ToDouble takes the double or the long that Json.NET
+                            // keeps for a number token, so 12 is stored as 120000.
+                            record.PutFixedField64(index, (long)(10000d*Convert.ToDouble(value.Value)));
                         }
                     })
                 },
@@ -178,9 +177,8 @@ namespace WebServices
                         SetValue = (record, index, value) =>
                         {
                             // Stores 3.0 as 30000. Fractions below 1/10000 are cut off by the long
-                            // cast, and, as with Onhand, value.Value has to be a boxed double for
-                            // the cast to succeed.
-                            record.PutFixedField64(index, (long)(10000d*(double)value.Value));
+                            // cast, and, as with Onhand, value.Value may hold a double or a long.
+                            record.PutFixedField64(index, (long)(10000d*Convert.ToDouble(value.Value)));
                         }
                     })
                         .AddPropertyOverride("GerminationPercentage", new ElasticOverride(){
@@ -199,7 +197,7 @@ namespace WebServices
                                     // through PutField as a string built by ToString, not as a
                                     // number, and there is no rounding, so any fraction left after
                                     // scaling stays in the text.
-                                    record.PutField(index, 0, (100d * (double)value.Value).ToString());
+                                    record.PutField(index, 0, (100d * Convert.ToDouble(value.Value)).ToString());
                                 }
                         } )
                         .AddPropertyOverride("UnitCost", new ElasticOverride(){
@@ -217,7 +215,7 @@ namespace WebServices
                                     // fixed-field setters there is no cast to long, so a fraction
                                     // left after scaling is kept in the stored text instead of
                                     // being truncated.
-                                    record.PutField(index, 0, (10000d * (double)value.Value).ToString());
+                                    record.PutField(index, 0, (10000d * Convert.ToDouble(value.Value)).ToString());
                                 }
                         } )
                         .AddPropertyOverride("UnitOfMeasure", new FixedOverride()
@@ -463,8 +461,8 @@ namespace WebServices
                     return EdmPrimitiveTypeKind.String;
                     // NONE
                 default:
-                    // None marks an unmapped code; BuildEntities passes this result straight into
-                    // GetPrimitive for fixed fields that have no override or no type of their own.
+                    // None marks an unmapped code; BuildEntities gives fixed fields that have no
+                    // override or no type of their own no EDM type for it.
                     return EdmPrimitiveTypeKind.None;
             }
         }
@@ -655,12 +653,16 @@ namespace WebServices
                         else
                         {
                             // With neither an enum nor a public type, FieldTypeToEdmType decides;
-                            // for example a stored type 6 yields a non-nullable Double.
-                            fixedField.PublicType = EdmCoreModel.Instance.GetPrimitive(FieldTypeToEdmType(fixedField.FieldType), false);
+                            // for example a stored type 6 yields a non-nullable Double, and an
+                            // unmapped code yields no type, so the field is left out below.
+                            var kind = FieldTypeToEdmType(fixedField.FieldType);
+                            fixedField.PublicType = kind == EdmPrimitiveTypeKind.None ? null : EdmCoreModel.Instance.GetPrimitive(kind, false);
                         }
-                        // CustomGetValue lets readers use the override's conversion, such as the
-                        // 10000 scaling on Onhand, instead of the raw stored value.
+                        // CustomGetValue and CustomSetValue let readers and writers use the
+                        // override's conversion, such as the 10000 scaling on Onhand, instead of
+                        // the raw stored value.
                         fixedField.CustomGetValue = fo.GetValue;
+                        fixedField.CustomSetValue = fo.SetValue;
                         // An empty or null PublicName in the override keeps the stored field name
                         // as the public name.
                         fixedField.PublicName = !string.IsNullOrEmpty(fo.PublicName) ? fo.PublicName : fixedField.FieldName;
@@ -669,8 +671,10 @@ namespace WebServices
                     {
                         // Without an override, type and name come straight from the stored
                         // definition, so a field named Onhand on a table with no rules would be
-                        // exposed as its raw stored integer type.
-                        fixedField.PublicType = EdmCoreModel.Instance.GetPrimitive(FieldTypeToEdmType(fixedField.FieldType), false);
+                        // exposed as its raw stored integer type, and one of an unmapped code not
+                        // at all.
+                        var kind = FieldTypeToEdmType(fixedField.FieldType);
+                        fixedField.PublicType = kind == EdmPrimitiveTypeKind.None ? null : EdmCoreModel.Instance.GetPrimitive(kind, false);
                         fixedField.PublicName = fixedField.FieldName;
                     }
 
@@ -996,8 +1000,9 @@ namespace WebServices
                     // RelationName, not PublicName, is used here to find the target table and to
                     // name navigations on group types.
                     var relationName = relDefEntry.RelationName;
-                    // Relations whose name contains any character below 30 are skipped.
-                    if (!relationName.Any(c => c < 30))
+                    // Relations that BuildEntities skipped have no PublicName and are skipped
+                    // here too, as are those whose name contains any character below 30.
+                    if (relDefEntry.PublicName != null && !relationName.Any(c => c < 30))
                     {
                         // A null DADNameOfRelation becomes an empty string, because TryGetValue
                         // throws ArgumentNullException on a null key.

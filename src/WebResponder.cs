@@ -46,9 +46,9 @@ namespace WebServices {
 				webServices["odata"] = odataService;
 			
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
-				
+				Tile0.OutProbe("Could not start the odata service: " + ex.Message);
 			}
 		}
 

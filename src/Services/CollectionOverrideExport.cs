@@ -66,7 +66,7 @@ namespace WebServices.Services
             var autoCreate = new CodeMemberMethod()
             {
                 Name = "AddAutoOverrides",
-                Attributes = MemberAttributes.Public | MemberAttributes.Static,
+                Attributes = MemberAttributes.Public | MemberAttributes.Final,
             };
             classDecl.Members.Add(autoCreate);
 
@@ -88,7 +88,7 @@ namespace WebServices.Services
                         ManagedMMD pMMD = default;
                         try
                         {
-                            pMMD = ManagedMMD.GetMMD(Primdb, recordDma);
+                            pMMD = ManagedMMD.GetMMD(Primdb, masterList.ML_rcdDMA);
 
                             foreach (var prop in fileEntry.ElasticProperties.Values)
                             {
@@ -140,6 +140,7 @@ namespace WebServices.Services
                 var autoSet = new CodeMemberMethod()
                 {
                     Name = "AddOverrides_" + fileEntry.Name,
+                    Attributes = MemberAttributes.Assembly | MemberAttributes.Static,
                 };
                 autoSet.Parameters.Add(new CodeParameterDeclarationExpression(typeof(Dictionary<string, TableOverrideInfo>), "overrides"));
 
@@ -166,7 +167,7 @@ namespace WebServices.Services
                             typeof(TableOverrideInfo),
                             new[]
                             {
-                                new CodeSnippetExpression("Pilot.Shared.Models.PrimaryModules.AccountsPayable"),
+                                new CodeSnippetExpression("Pilot.Shared.Models.PrimaryModules.GeneralJournalEntry"),
                             }
                         )
                     )
@@ -201,7 +202,7 @@ namespace WebServices.Services
                             new CodeMethodInvokeExpression(
                                 unsusedVariable,
                                 "AddPropertyOverride",
-                                new CodePrimitiveExpression(prop.PublicName),
+                                new CodePrimitiveExpression(prop.FieldName),
                                 new CodeObjectCreateExpression(
                                     typeof(ElasticOverride),
                                     new[]

@@ -54,9 +54,9 @@ namespace WebServices.Services
 
         public ODataService(Dictionary<string, List<FileEntry>> rawEntityTypes)
         {
-            // Any exception from building or writing is printed to the console and the constructor
-            // returns normally, so fields not yet assigned when the failure occurred keep their
-            // default of null.
+            // Any exception from building or writing is printed to the console. A failed build is
+            // passed on to the caller, so no service is left without a model; a failure to write
+            // the files lets the constructor return normally with the built model.
             try
             {
                 entityTypes = new Dictionary<string, FileEntry>(StringComparer.InvariantCultureIgnoreCase);
@@ -95,6 +95,10 @@ namespace WebServices.Services
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                if (edmModel == null)
+                {
+                    throw;
+                }
             }
         }
 
@@ -119,11 +123,13 @@ namespace WebServices.Services
                 // Write the model as CSDL
                 IEnumerable<EdmError> errors;
                 // TryWriteCsdl signals failure through its return value and error list instead of
-                // throwing, and this method does not pass that outcome back to its caller.
+                // throwing; each error is printed to the console, as the constructor does, and the
+                // outcome is not passed back to the caller.
                 if (!CsdlWriter.TryWriteCsdl(model, writer, CsdlTarget.OData, out errors))
                 {
                     foreach (var item in errors)
                     {
+                        Console.WriteLine(item.ErrorMessage);
                     }
                 }
                 writer.Flush();

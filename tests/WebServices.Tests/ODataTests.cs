@@ -1,7 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Belrelor;
+using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
+using Microsoft.OData.Edm;
 using Newtonsoft.Json.Linq;
+using WebServices.Models.OData;
 using Xunit;
 
 namespace WebServices.Tests
@@ -51,7 +58,7 @@ namespace WebServices.Tests
 			Assert.Equal(new[] { "L-0002", "L-0003" }, Numbers("LOTs?$filter=Received ge 2026-11-01 and Received lt 2026-12-10&$select=Number"));
 			Assert.Equal(new[] { "L-0001", "L-0002", "L-0004" }, Numbers("LOTs?$filter=Received eq 2026-10-05 or OnHand le 2000&$select=Number"));
 			Assert.Equal(new[] { "L-0004" }, Numbers("LOTs?$filter=Received ne 2026-10-05 and OnHand lt 5000 and OnHand ge 1000.5&$select=Number"));
-			Assert.Empty(Numbers("LOTs?$filter=UnitOfMeasure has Pilot.NS.UnitOfMeasure'LB'&$select=Number"));
+			Assert.Equal(new[] { "L-0001", "L-0002", "L-0003", "L-0004" }, Numbers("LOTs?$filter=UnitOfMeasure has Pilot.NS.UnitOfMeasure'LB'&$select=Number"));
 		}
 
 		[Fact]
@@ -68,6 +75,68 @@ namespace WebServices.Tests
 			Assert.Equal("Could not find a property named 'Bogus' on type 'Pilot.NS.INVENTORY'.", Web.Error("odata", "get", "INVENTORYs?$filter=Bogus eq 1"));
 			Assert.Equal("Resource not found for the segment 'STOCK'.", Web.Error("odata", "get", "STOCK"));
 			Assert.Equal("error", (string)Web.Call("odata", "get", "INVENTORYs?$filter=Specie eq 'CORN'")["status"]);
+		}
+
+		[Fact]
+		public void FixedFieldsStoreTheValuesWrittenFromJson()
+		{
+			var record = ManagedMMD.MakeMMD();
+			var text = new FixedFieldDef { Offset = 0, FieldType = 8, FieldSize = 6 };
+			text.SetValue(record, new JValue("BARN"));
+			Assert.Equal("BARN", text.GetValue(record));
+			var received = Web.EntityTypes["LOT"][0].FixedProperties["Received"];
+			received.SetValue(record, new JValue("2026-12-01"));
+			Assert.Equal(new Date(2026, 12, 1), received.GetValue(record));
+			var onhand = Web.EntityTypes["INVENTORY"][0].FixedProperties["Onhand"];
+			onhand.SetValue(record, new JValue(12L));
+			Assert.Equal(12.0, onhand.GetValue(record));
+			ManagedMMD.FreeMMD(record.Native);
+		}
+
+		[Fact]
+		public void DatesConvertBackToText()
+		{
+			var convertBack = typeof(WebResponder).Assembly.GetType("WebServices.Services.OData.EdmExtensions").GetMethod("ConvertBack");
+			Assert.Equal("2026-12-01", convertBack.Invoke(null, new object[] { EdmPrimitiveTypeKind.Date, new Date(2026, 12, 1) }));
+		}
+
+		[Fact]
+		public void ModelLeavesOutUnmappedFieldsAndSkippedRelations()
+		{
+			var table = new FileEntry { Name = "X" };
+			table.FixedProperties["Qty"] = new FixedFieldDef { FieldName = "Qty", FieldType = 3 };
+			table.FixedProperties["Odd"] = new FixedFieldDef { FieldName = "Odd", FieldType = 11 };
+			table.RelationProperties["Größe"] = new RelationDef { RelationName = "Größe", DADNameOfRelation = "X" };
+			table.RelationProperties[""] = new RelationDef { DADNameOfRelation = "X" };
+			var model = new ODataBuilder(new Dictionary<string, FileEntry>()).BuildCommonTypes().BuildDefaultContainer()
+				.BuildEntities(new Dictionary<string, List<FileEntry>> { ["X"] = new List<FileEntry> { table } }).BuildEntityRelations().GetModel();
+			Assert.Equal(new[] { "Qty" }, ((IEdmStructuredType)model.FindDeclaredType("Pilot.NS.X")).Properties().Select(p => p.Name).ToArray());
+		}
+
+		[Fact]
+		public void ServiceFailsWhenItsModelCannotBeBuilt()
+		{
+			var service = typeof(WebResponder).Assembly.GetType("WebServices.Services.ODataService");
+			var noEntries = new Dictionary<string, List<FileEntry>> { ["LOT"] = new List<FileEntry>() };
+			Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(service, noEntries));
+		}
+
+		[Fact]
+		public void OverridesExportWritesCSharpThatCompiles()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "ODataBuilder.Overrides.Generated.cs");
+			typeof(WebResponder).Assembly.GetType("WebServices.Services.CollectionOverrideExport").GetMethod("Export")
+				.Invoke(null, new object[] { Web.EntityTypes.ToDictionary(e => e.Key, e => e.Value[0]), path });
+			string code = File.ReadAllText(path);
+			Assert.Contains("new WebServices.TableOverrideInfo(Pilot.Shared.Models.PrimaryModules.GeneralJournalEntry)", code);
+			Assert.DoesNotContain("AddPropertyOverride(null", code);
+			string host = "namespace WebServices { partial class ODataBuilder { System.Collections.Generic.Dictionary<string, TableOverrideInfo> overrides; }"
+				+ " class TableOverrideInfo { public TableOverrideInfo(Pilot.Shared.Models.PrimaryModules module) { } public void AddPropertyOverride(string name, object fieldOverride) { } }"
+				+ " class ElasticOverride { public ElasticOverride(ElasticCollectionType isCollection) { } } class RelationOverride { public RelationOverride(bool isCollection) { } } }";
+			var references = ((string)AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES")).Split(Path.PathSeparator).Select(p => MetadataReference.CreateFromFile(p));
+			var compilation = CSharpCompilation.Create("Overrides", new[] { CSharpSyntaxTree.ParseText(code), CSharpSyntaxTree.ParseText(host) },
+				references, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+			Assert.Empty(compilation.GetDiagnostics().Where(d => d.Severity == DiagnosticSeverity.Error));
 		}
 
 		[Fact]

@@ -273,9 +273,9 @@ namespace WebServices.Models.OData
 				{
 					if (IsCollection == ElasticCollectionType.MultilineString)
 					{
-						// The value must be a string here. Its newlines become 'ÿ', and the text
-						// is stored at subfield 0.
-						string multilineString = ((string)value).Replace('\n', 'ÿ');
+						// The value must be a string here, or null to clear the field. Its newlines
+						// become 'ÿ', and the text is stored at subfield 0.
+						string multilineString = ((string)value ?? "").Replace('\n', 'ÿ');
 						recordMMD.PutField(fieldIndex, 0, multilineString);
 					}
 					else

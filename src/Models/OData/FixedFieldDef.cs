@@ -157,15 +157,18 @@ namespace WebServices.Models.OData {
           break;
         case BelrelorConstants.DataTypes._STRING:
         case BelrelorConstants.DataTypes._FLAGSTRING:
-          var strValue = recordMMD.GetFixedString(fieldOffset, FieldSize);
+          // The text is written byte by byte as ASCII, cut or padded with zeros to FieldSize.
+          var strValue = System.Text.Encoding.ASCII.GetBytes(Convert.ToString(value.Value).PadRight(FieldSize, '\0'));
+          for (int i = 0; i < FieldSize; i++)
+            recordMMD.PutFixedField8(fieldOffset + i, strValue[i]);
           break;
         case BelrelorConstants.DataTypes._DATE:
-          ushort daysSince = recordMMD.GetFixedField16(fieldOffset);
+          DateTime date = Convert.ToDateTime(value.Value);
           DateTime baseDate = new DateTime(1900, 01, 01);
-          TimeSpan span = TimeSpan.FromDays(daysSince);
+          TimeSpan span = date.Date - baseDate;
 
-          DateTime date = baseDate + span;
-
+          // Stored as the 16-bit day count from 1 January 1900 that GetValue reads.
+          recordMMD.PutFixedField16(fieldOffset, Convert.ToUInt16(span.TotalDays));
           break;
       }
     }

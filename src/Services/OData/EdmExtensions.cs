@@ -55,9 +55,9 @@ namespace WebServices.Services.OData
                     return value.ToString();
                 case EdmPrimitiveTypeKind.Date:
                 case EdmPrimitiveTypeKind.TimeOfDay:
-                // These three kinds require value to be a boxed DateTime, because it is cast
-                // before formatting.
-                case EdmPrimitiveTypeKind.DateTimeOffset: return ((DateTime) value).ToString();
+                // These three kinds are formatted with the value's own ToString too, so the
+                // Date, TimeOfDay or DateTimeOffset that Convert gives, or a DateTime, all work.
+                case EdmPrimitiveTypeKind.DateTimeOffset: return value.ToString();
                 default: return value.ToString();
             }
         }

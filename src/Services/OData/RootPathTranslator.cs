@@ -116,7 +116,7 @@ namespace WebServices.Services.OData
                                 var mmd = default(ManagedMMD);
                                 try
                                 {
-                                    mmd = ManagedMMD.GetMMD(context.DBcur, addressDMA);
+                                    mmd = ManagedMMD.GetMMD(context.DBcur, mle.ML_rcdDMA);
                                     // A record counts only when its buffer actually loaded,
                                     // meaning the native pointer is non-zero.
                                     if (mmd.Native != IntPtr.Zero)
@@ -182,7 +182,7 @@ namespace WebServices.Services.OData
                             var mle = MasterListElement.GetMLE(context.DBcur, addressDMA);
                             if (mle.ML_rcdDMA != 0 && entityBuilder.HandleEntity(odataWriter,
                                 currentFileEntry,
-                                rootEntity, context.DBcur, addressDMA, count >= 0))
+                                rootEntity, context.DBcur, mle.ML_rcdDMA, count >= 0))
                             {
                                 count++;
                             }
@@ -280,13 +280,15 @@ namespace WebServices.Services.OData
                                     {
                                         var subValueObject = (JObject) innerProp.Value;
                                         var run = HandleObject(subValueObject, relationDef.TargetFileEntry);
-                                        // Copies i so that the lambda captures this item's number.
-                                        // The shared counter keeps growing after the lambda is
-                                        // created.
+                                        // Copies i and relationDef so that the lambda captures this
+                                        // item's number and relation. The shared counter keeps
+                                        // growing, and the shared relationDef is assigned again,
+                                        // after the lambda is created.
                                         int subIndex = i;
+                                        var subRelationDef = relationDef;
                                         finishers.Add(() =>
                                         {
-                                            ((ManagedMMD) recordMMD).PutRelation(relationDef.Index, subIndex,
+                                            ((ManagedMMD) recordMMD).PutRelation(subRelationDef.Index, subIndex,
                                                 run());
                                         });
                                     }

@@ -303,11 +303,10 @@ namespace WebServices.Services.OData.Filter.Visitors
                             left = nodeIn.Left.Accept(visitor);
                             right = nodeIn.Right.Accept(visitor);
                         }
-                        // True when the two values share any bit: left 5 (binary 101) with right 4
-                        // gives 4, so true; with right 2 gives 0, so false; right 6 gives 4, so
-                        // true even though bit 2 is not set in 5; a right value of 0 is always
-                        // false.
-                        return PilotProcessor.Create((QueryRangeVariables vars) => (left.Process(vars) & right.Process(vars)) != 0);
+                        // True when the left value holds every bit of the right: left 5 (binary
+                        // 101) with right 4 gives true; with right 2 false; with right 6 false,
+                        // because bit 2 is not set in 5; a right value of 0 is always true.
+                        return PilotProcessor.Create((QueryRangeVariables vars) => (left.Process(vars) & right.Process(vars)) == right.Process(vars));
                     }
                     break;
             }
