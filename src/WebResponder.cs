@@ -33,7 +33,7 @@ namespace WebServices {
 				{ "inventory", new InventoryService() },
 				{ "name", new NameService() },
 				{ "system", new SystemService() },
-				{ "purchaseInvoice", new PurcahseInvoiceService() },
+				{ "purchaseInvoice", new PurchaseInvoiceService() },
 			};
 
 		private static bool? logWeb;

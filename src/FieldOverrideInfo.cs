@@ -50,7 +50,7 @@ namespace WebServices
 		// E.g. passing in a boolean, setting false for 0 and true for 1
 		// The primary reason we have to be able to modify the settype is enum.
 		public EdmPrimitiveTypeKind PublicType { get; set; } = EdmPrimitiveTypeKind.String;
-		public string ComplexField { get; set; } // used when IsCollection != ElasticCollectionType.NoCollection;
+		public string ComplexField { get; set; } // used when IsCollection != ElasticCollectionType.None;
 		public Type EnumType { get; set; }
 		public GetValueHandler GetValue { get; set; }
 		public SetValueHandler SetValue { get; set; }
