@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using WebServices.Models.OData;
+using WebServices.Native;
 using WebServices.Models.Enums;
 using Pilot.Shared.Models;
 using Newtonsoft.Json;
@@ -266,7 +267,7 @@ namespace WebServices
                     .AddPropertyOverride("Comments", new ElasticOverride(ElasticCollectionType.MultilineString))
                     .AddPropertyOverride("Password", new ElasticOverride(){Skip = true})
                 },
-                { "FINANCE", new TableOverrideInfo(default(PrimaryModules))
+                { "FINANCE", new TableOverrideInfo(PrimaryModules.None)
                     .AddPropertyOverride("ConsolidatePassword", new ElasticOverride(){ Skip = true })
                  }
             };
@@ -407,55 +408,55 @@ namespace WebServices
             switch(fType & 127) 
             {
                 // BYTE
-                case 1:
+                case BelrelorConstants.DataTypes._BYTE:
                     return EdmPrimitiveTypeKind.Byte;
                 // INT16
-                case 2:
+                case BelrelorConstants.DataTypes._WORD:
                     return EdmPrimitiveTypeKind.Int16;
                     // INT32
-                case 3:
+                case BelrelorConstants.DataTypes._LWORD:
                     return EdmPrimitiveTypeKind.Int32;
                     // INT64
-                case 4:
+                case BelrelorConstants.DataTypes._DBLLWORD:
                     return EdmPrimitiveTypeKind.Int64;
                     // SINGLE
-                case 5:
+                case BelrelorConstants.DataTypes._FLOAT:
                     return EdmPrimitiveTypeKind.Single;
                     // DOUBLE
-                case 6:
+                case BelrelorConstants.DataTypes._DBLFLOAT:
                     return EdmPrimitiveTypeKind.Double;
                     // BUFFER
-                case 7:
+                case BelrelorConstants.DataTypes._BUFFER:
                     // BUFFER and SOUND EX (case 9) both map to Stream, so both are exposed as
                     // binary data rather than as text.
                     return EdmPrimitiveTypeKind.Stream;
                     // STRING
-                case 8:
+                case BelrelorConstants.DataTypes._STRING:
                     return EdmPrimitiveTypeKind.String;
                     // SOUND EX
-                case 9:
+                case BelrelorConstants.DataTypes._SOUNDEX:
                     return EdmPrimitiveTypeKind.Stream;
                     // DATE
-                case 10:
+                case BelrelorConstants.DataTypes._DATE:
                     return EdmPrimitiveTypeKind.Date;
                     // BIT_BYTE
-                case 13:
+                case BelrelorConstants.DataTypes._BITBYTE:
                     // The BIT_ codes map to the same widths as their plain counterparts: BIT_BYTE
                     // to Byte, BIT_INT16 to Int16, BIT_INT32 to Int32 and BIT_INT64 to Int64.
                     return EdmPrimitiveTypeKind.Byte;
                     // BIT_INT16
-                case 14:
+                case BelrelorConstants.DataTypes._BITWORD:
                     return EdmPrimitiveTypeKind.Int16;
                     // BIT_INT32
-                case 15:
+                case BelrelorConstants.DataTypes._BITLWORD:
                     return EdmPrimitiveTypeKind.Int32;
                     // BIT_INT64
-                case 20:
+                case BelrelorConstants.DataTypes._BITLLWORD:
                     // Case 20 sits between 15 and 18, but a switch matches by value, so its
                     // position has no effect on the result.
                     return EdmPrimitiveTypeKind.Int64;
                     // FLAG_STRING
-                case 18:
+                case BelrelorConstants.DataTypes._FLAGSTRING:
                     // FLAG_STRING is exposed as a plain string unless an override gives the field
                     // an enum, as SO does for FlagString.
                     return EdmPrimitiveTypeKind.String;
@@ -477,51 +478,51 @@ namespace WebServices
             switch(fType & 127)
             {
                 // BYTE
-                case 1:
+                case BelrelorConstants.DataTypes._BYTE:
                     return "Byte";
                     // INT16
-                case 2:
+                case BelrelorConstants.DataTypes._WORD:
                     return "Int16";
                     // INT32
-                case 3:
+                case BelrelorConstants.DataTypes._LWORD:
                     return "Int32";
                     // INT64
-                case 4:
+                case BelrelorConstants.DataTypes._DBLLWORD:
                     return "Int64";
                     // SINGLE
-                case 5:
+                case BelrelorConstants.DataTypes._FLOAT:
                     return "Single";
                     // DOUBLE
-                case 6:
+                case BelrelorConstants.DataTypes._DBLFLOAT:
                     return "Double";
                     // BUFFER
-                case 7:
+                case BelrelorConstants.DataTypes._BUFFER:
                     return "Buffer";
                     // STRING
-                case 8:
+                case BelrelorConstants.DataTypes._STRING:
                     return "String";
                     // SOUND EX
-                case 9:
+                case BelrelorConstants.DataTypes._SOUNDEX:
                     // Here BUFFER and SOUND EX keep distinct names, Buffer and SoundEx, even
                     // though both become Stream in the model, so the JSON still tells them apart.
                     return "SoundEx";
                     // DATE
-                case 10:
+                case BelrelorConstants.DataTypes._DATE:
                     return "Date";
                     // BIT_BYTE
-                case 13:
+                case BelrelorConstants.DataTypes._BITBYTE:
                     return "BitByte";
                     // BIT_INT16
-                case 14:
+                case BelrelorConstants.DataTypes._BITWORD:
                     return "BitInt16";
                     // BIT_INT32
-                case 15:
+                case BelrelorConstants.DataTypes._BITLWORD:
                     return "BitInt32";
                     // BIT_INT64
-                case 20:
+                case BelrelorConstants.DataTypes._BITLLWORD:
                     return "BitInt64";
                     // FLAG_STRING
-                case 18:
+                case BelrelorConstants.DataTypes._FLAGSTRING:
                     return "FlagString";
                     // NONE
                 default:

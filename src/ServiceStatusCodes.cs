@@ -22,16 +22,16 @@ namespace WebServices {
 namespace WebServices.Services {
   enum CustomerStatusCode
   {
-    IncorrectLogin = 7,
+    IncorrectLogin = (int)ServiceStatusCode.Count,
     AlreadyACustomer = 8
   }
 
   enum SalesOrderStatusCode {
-    ItemsExceedLotQuantity = 7,
+    ItemsExceedLotQuantity = (int)ServiceStatusCode.Count,
     SalesOrderAlreadyExists = 8
   }
 
   enum ImageStatusCode {
-    BadRequest = 7
+    BadRequest = (int)ServiceStatusCode.Count
   }
 }

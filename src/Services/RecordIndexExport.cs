@@ -17,6 +17,7 @@ using System.Linq;
 using Belrelor;
 
 using WebServices.Models.OData;
+using WebServices.Native;
 
 namespace WebServices.Services
 {
@@ -193,7 +194,7 @@ namespace WebServices.Services
 
                         // Codes 8 and 18 map to string and are read with GetFixedString, which
                         // takes both the offset and the size property.
-                        if (fType == 18 || fType == 8)
+                        if (fType == BelrelorConstants.DataTypes._FLAGSTRING || fType == BelrelorConstants.DataTypes._STRING)
                         {
                             getter.Statements.Add(
                                 new CodeMethodReturnStatement(
@@ -214,36 +215,36 @@ namespace WebServices.Services
                             // the 16-bit accessors.
                             switch (fType)
                             {
-                                case 1:
-                                case 13:
+                                case BelrelorConstants.DataTypes._BYTE:
+                                case BelrelorConstants.DataTypes._BITBYTE:
                                 {
                                     (getterName, setterName) = (nameof(ManagedMMD.GetFixedField8), nameof(ManagedMMD.PutFixedField8));
                                     break;
                                 }
-                                case 2:
-                                case 14:
+                                case BelrelorConstants.DataTypes._WORD:
+                                case BelrelorConstants.DataTypes._BITWORD:
                                 {
                                     (getterName, setterName) = (nameof(ManagedMMD.GetFixedField16), nameof(ManagedMMD.PutFixedField16));
                                     break;
                                 }
-                                case 3:
-                                case 15:
+                                case BelrelorConstants.DataTypes._LWORD:
+                                case BelrelorConstants.DataTypes._BITLWORD:
                                 {
                                     (getterName, setterName) = (nameof(ManagedMMD.GetFixedField32), nameof(ManagedMMD.PutFixedField32));
                                     break;
                                 }
-                                case 4:
-                                case 20:
+                                case BelrelorConstants.DataTypes._DBLLWORD:
+                                case BelrelorConstants.DataTypes._BITLLWORD:
                                 {
                                     (getterName, setterName) = (nameof(ManagedMMD.GetFixedField64), nameof(ManagedMMD.PutFixedField64));
                                     break;
                                 }
-                                case 6:
+                                case BelrelorConstants.DataTypes._DBLFLOAT:
                                 {
                                     (getterName, setterName) = (nameof(ManagedMMD.GetFixedFieldDouble), nameof(ManagedMMD.PutFixedFieldDouble));
                                     break;
                                 }
-                                case 5:
+                                case BelrelorConstants.DataTypes._FLOAT:
                                 {
                                     (getterName, setterName) = (nameof(ManagedMMD.GetFixedFieldSingle), nameof(ManagedMMD.PutFixedFieldSingle));
                                     break;
@@ -387,33 +388,33 @@ namespace WebServices.Services
         {
             switch (fType & 127)
             {
-                case 1:
+                case BelrelorConstants.DataTypes._BYTE:
                     return new CodeTypeReference(typeof(byte));
-                case 2:
+                case BelrelorConstants.DataTypes._WORD:
                     return (new CodeTypeReference(typeof(UInt16)));
-                case 3:
+                case BelrelorConstants.DataTypes._LWORD:
                     return (new CodeTypeReference(typeof(Int32)));
-                case 4:
+                case BelrelorConstants.DataTypes._DBLLWORD:
                     return (new CodeTypeReference(typeof(Int64)));
-                case 5:
+                case BelrelorConstants.DataTypes._FLOAT:
                     return (new CodeTypeReference(typeof(Single)));
-                case 6:
+                case BelrelorConstants.DataTypes._DBLFLOAT:
                     return (new CodeTypeReference(typeof(Double)));
-                case 7:
+                case BelrelorConstants.DataTypes._BUFFER:
                     return (null);
-                case 8:
+                case BelrelorConstants.DataTypes._STRING:
                     return (new CodeTypeReference(typeof(string)));
-                case 10:
+                case BelrelorConstants.DataTypes._DATE:
                     return (new CodeTypeReference(typeof(DateTime)));
-                case 13:
+                case BelrelorConstants.DataTypes._BITBYTE:
                     return (new CodeTypeReference(typeof(byte)));
-                case 14:
+                case BelrelorConstants.DataTypes._BITWORD:
                     return (new CodeTypeReference(typeof(UInt16)));
-                case 15:
+                case BelrelorConstants.DataTypes._BITLWORD:
                     return (new CodeTypeReference(typeof(Int32)));
-                case 20:
+                case BelrelorConstants.DataTypes._BITLLWORD:
                     return (new CodeTypeReference(typeof(Int64)));
-                case 18:
+                case BelrelorConstants.DataTypes._FLAGSTRING:
                     return (new CodeTypeReference(typeof(string)));
             }
             return null;

@@ -110,7 +110,7 @@ namespace WebServices.Services
 			if (orderDMA == 0)
 				return Responses.CreateError(ServiceStatusCode.DoesNotExist, "Order " + orderId + " does not exist.");
 
-			SalesOrderWebResponse responseType = data["sendUpdates"]?.ToObject<SalesOrderWebResponse>() ?? 0;
+			SalesOrderWebResponse responseType = data["sendUpdates"]?.ToObject<SalesOrderWebResponse>() ?? SalesOrderWebResponse.None;
 
 			if (!VerifyUserCanAccessOrder(pws, nameDMA, orderDMA))
 				return Responses.CreateError(ServiceStatusCode.NotAuthorized, "User is not authorized to modify order.");
@@ -164,7 +164,7 @@ namespace WebServices.Services
 
 			ulong customerDMA = DmaManagement.GetNameDMA(pws, customerId);
 
-			SalesOrderWebResponse responseType = data["sendUpdates"]?.ToObject<SalesOrderWebResponse>() ?? 0;
+			SalesOrderWebResponse responseType = data["sendUpdates"]?.ToObject<SalesOrderWebResponse>() ?? SalesOrderWebResponse.None;
 			bool setupLotInfo = (bool?)data["setupLotInfo"] ?? false;
 
 			NewSalesOrder so = data["order"]?.ToObject<NewSalesOrder>();
@@ -365,7 +365,7 @@ namespace WebServices.Services
 
 			if (Native.SedSO.DealerFinalizeSalesorder(orderDMA, false))
 			{
-				SalesOrderWebResponse responseType = data["sendUpdates"]?.ToObject<SalesOrderWebResponse>() ?? 0;
+				SalesOrderWebResponse responseType = data["sendUpdates"]?.ToObject<SalesOrderWebResponse>() ?? SalesOrderWebResponse.None;
 				bool setupLotInfo = (bool?)data["setupLotInfo"] ?? false;
 
 				if (setupLotInfo)
