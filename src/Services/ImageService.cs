@@ -38,7 +38,7 @@ namespace WebServices.Services
             if (string.IsNullOrEmpty(request.ImageBytes))
                 return Responses.CreateError(ImageStatusCode.BadRequest, "No image bytes given");
 
-            var imgm = ManagedMMD.MakeMMD((int)pws.dbapl, ManagedGlobalDatabases.ImageFile((int)pws.dbapl));
+            var imgm = ManagedMMD.MakeMMD(pws.dbapl, ManagedGlobalDatabases.ImageFile(pws.dbapl));
 
             var b64 = Convert.FromBase64String(request.ImageBytes);
 

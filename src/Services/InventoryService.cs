@@ -60,7 +60,7 @@ namespace WebServices.Services
             {
                 if (search.ById)
                 {
-                    var iix = ManagedGlobalDatabases.InventoryIx1((int)db);
+                    var iix = ManagedGlobalDatabases.InventoryIx1(db);
                     var b = Encoding.ASCII.GetBytes(keyword.ToUpper().PadRight(40, '\0'));
                     ulong resultAddr = WebServices.Native.Record.IndexBest(db, iix.Native, b);
                     if (string.Equals(Encoding.ASCII.GetString(b, 0, Helpers.Strlen(b)), keyword, System.StringComparison.InvariantCultureIgnoreCase))
@@ -71,7 +71,7 @@ namespace WebServices.Services
                 else
                 {
                     var kwLength = Math.Min(keyword.Length, 8);
-                    var iix = ManagedGlobalDatabases.InventoryIx9((int)db);
+                    var iix = ManagedGlobalDatabases.InventoryIx9(db);
                     short step = 0;
                     var b = Encoding.ASCII.GetBytes(keyword.ToUpper().PadRight(40, '\0'));
                     while(true)
@@ -104,7 +104,7 @@ namespace WebServices.Services
                     item.ItemId = rec.GetFieldString((ushort)IF.Fields.Number, 0);
                     item.Specie = rec.GetFieldString((ushort)IF.Fields.Specie, 0);
                     item.Variety = rec.GetFieldString((ushort)IF.Fields.Variety, 0);
-                    item.UnitPrice = (double)rec.GetFieldDouble((ushort)IF.Fields.UnitPrice, 0) / 10000;
+                    item.UnitPrice = rec.GetFieldDouble((ushort)IF.Fields.UnitPrice, 0) / 10000;
                     item.PriceUOM = rec.GetFieldString((ushort)IF.Fields.PriceUnitOfMeasure, 0);
 
                     inventory.Add(item);
@@ -216,7 +216,7 @@ namespace WebServices.Services
 
                         Native.SedInv.GetLotCommitted(relation.Native, out double qty_committed);
                         qty_committed *= 10000;
-                        double cost = (double)relation.GetFieldDouble((ushort)LF.Fields.UnitCost, 0) / 10000.0d;
+                        double cost = relation.GetFieldDouble((ushort)LF.Fields.UnitCost, 0) / 10000.0d;
 
 
                         //Now take this quantity and convert it to the inventory units of measure
@@ -258,7 +258,7 @@ namespace WebServices.Services
             var result = new JArray();
             byte[] b = new byte[40];
 
-            var iix = ManagedGlobalDatabases.InventoryIx1((int)db);
+            var iix = ManagedGlobalDatabases.InventoryIx1(db);
             short step = 0;
             while (true)
             {
@@ -299,7 +299,7 @@ namespace WebServices.Services
             foreach (var id in ids)
             {
 
-                var iix = ManagedGlobalDatabases.InventoryIx1((int)db);
+                var iix = ManagedGlobalDatabases.InventoryIx1(db);
                 var key = new byte[Math.Max(Encoding.ASCII.GetByteCount(id) + 1, 40)];
                 
                 Encoding.ASCII.GetBytes(id.ToUpper(), 0, id.Length, key, 0);

@@ -149,11 +149,11 @@ namespace WebServices.Models.OData
 			{
 				if (CustomGetCollectionValue == null)
 				{
-					flagsString = recordMMD.GetFieldString(fieldIndex, (int)(subIndex ?? 0));
+					flagsString = recordMMD.GetFieldString(fieldIndex, subIndex ?? 0);
 				}
 				else
 				{
-					flagsString = CustomGetCollectionValue(recordMMD, fieldIndex, (int)(subIndex ?? 0)) as string;
+					flagsString = CustomGetCollectionValue(recordMMD, fieldIndex, subIndex ?? 0) as string;
 				}
 			}
 			return flagsString
@@ -176,11 +176,11 @@ namespace WebServices.Models.OData
 			{
 				if (CustomGetCollectionValue != null)
 				{
-					value = CustomGetCollectionValue(recordMMD, fieldIndex, (int)(subIndex ?? 0));
+					value = CustomGetCollectionValue(recordMMD, fieldIndex, subIndex ?? 0);
 				}
 				else
 				{
-					value = EdmExtensions.Convert(this.PublicType, recordMMD.GetFieldString(fieldIndex, (int)(subIndex ?? 0)));
+					value = EdmExtensions.Convert(this.PublicType, recordMMD.GetFieldString(fieldIndex, subIndex ?? 0));
 				}
 			}
 			else
@@ -256,11 +256,11 @@ namespace WebServices.Models.OData
 			{
 				if (CustomSetCollectionValue != null)
 				{
-					CustomSetCollectionValue(recordMMD, fieldIndex, (int)(subIndex ?? 0), token);
+					CustomSetCollectionValue(recordMMD, fieldIndex, subIndex ?? 0, token);
 				}
 				else
 				{
-					recordMMD.PutField(fieldIndex, (int)(subIndex ?? 0), EdmExtensions.ConvertBack(this.PublicType, value));
+					recordMMD.PutField(fieldIndex, subIndex ?? 0, EdmExtensions.ConvertBack(this.PublicType, value));
 				}
 			}
 			else

@@ -290,13 +290,13 @@ namespace WebServices.Services.OData
                 // Only the first segment of the selected path is looked up, and an elastic field
                 // takes precedence over a relation with the same name.
                 if (fileEntry.ElasticProperties.TryGetValue(
-                    ((ODataPath) item.SelectedPath).FirstSegment.Identifier, out var field))
+                    item.SelectedPath.FirstSegment.Identifier, out var field))
                 {
                     return recordMMD.SubfieldCount(field.Index);
                 }
 
                 if (fileEntry.RelationProperties.TryGetValue(
-                    ((ODataPath) item.SelectedPath).FirstSegment.Identifier, out var relationField))
+                    item.SelectedPath.FirstSegment.Identifier, out var relationField))
                 {
                     return recordMMD.RelationCount(relationField.Index);
                 }
@@ -309,7 +309,7 @@ namespace WebServices.Services.OData
                 // An expansion counts the relations of the navigation property named by its first
                 // path segment.
                 if (fileEntry.RelationProperties.TryGetValue(
-                    ((ODataPath) ((ExpandedReferenceSelectItem) item).PathToNavigationProperty)
+                    item.PathToNavigationProperty
                     .FirstSegment.Identifier, out var relationField))
                 {
                     return recordMMD.RelationCount(relationField.Index);

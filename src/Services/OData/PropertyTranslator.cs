@@ -56,7 +56,7 @@ namespace WebServices.Services.OData
         public override EntityProperty Translate(ExpandedNavigationSelectItem item)
         {
             SelectPathTranslator path = new StartSelectPathTranslator(fileEntry, context, recordMMD);
-            foreach (var property in (ODataPath) ((ExpandedReferenceSelectItem) item).PathToNavigationProperty)
+            foreach (var property in item.PathToNavigationProperty)
             {
                 // Each segment returns the translator for the next step, and a null result means
                 // the path did not resolve.
@@ -73,14 +73,14 @@ namespace WebServices.Services.OData
             // The sub-index is passed on so that paths inside a multi-value complex item read that
             // item's values.
             return (path.RunInContext(item.SelectAndExpand,
-                ((ExpandedReferenceSelectItem) item).FilterOption, ((ExpandedReferenceSelectItem) item).SearchOption,
+                item.FilterOption, item.SearchOption,
                 subIndex));
         }
 
         public override EntityProperty Translate(PathSelectItem item)
         {
             SelectPathTranslator path = new StartSelectPathTranslator(fileEntry, context, recordMMD);
-            foreach (var property in (ODataPath) item.SelectedPath)
+            foreach (var property in item.SelectedPath)
             {
                 path = property.TranslateWith(path);
             }

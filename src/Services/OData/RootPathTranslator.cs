@@ -213,7 +213,7 @@ namespace WebServices.Services.OData
                 var recordMMD = default(ManagedMMD);
                 try
                 {
-                    recordMMD = ManagedMMD.MakeMMD((int) context.DBcur, 1);
+                    recordMMD = ManagedMMD.MakeMMD(context.DBcur, 1);
                     // One action per nested related object. Each one saves the child record and
                     // links it into this record.
                     var finishers = new List<Action>();
@@ -229,14 +229,14 @@ namespace WebServices.Services.OData
                             // occurrence 2 to "b".
                             if (property.Value is JValue jValue)
                             {
-                                elasticField.SetValue((ManagedMMD) recordMMD, 0, jValue);
+                                elasticField.SetValue(recordMMD, 0, jValue);
                             }
                             else if (property.Value is JArray jArray)
                             {
                                 int i = 1;
                                 foreach (var element in jArray)
                                 {
-                                    elasticField.SetValue((ManagedMMD) recordMMD, i, (JValue) element);
+                                    elasticField.SetValue(recordMMD, i, (JValue) element);
                                     i++;
                                 }
                             }
@@ -273,7 +273,7 @@ namespace WebServices.Services.OData
                                     {
                                         if (innerProp.Value is JValue innerVal)
                                         {
-                                            elasticField.SetValue((ManagedMMD) recordMMD, i, innerVal);
+                                            elasticField.SetValue(recordMMD, i, innerVal);
                                         }
                                     }
                                     else if (fileEntry.RelationProperties.TryGetValue(innerProp.Name, out relationDef))
@@ -310,7 +310,7 @@ namespace WebServices.Services.OData
 
                         // The finishers have already run at this point, so the relation DMAs are
                         // in place before the record is saved.
-                        var dma = ManagedMMD.SaveMMD((int) context.DBcur, recordMMD.Native);
+                        var dma = ManagedMMD.SaveMMD(context.DBcur, recordMMD.Native);
 
                         if (recordMMD.Native != IntPtr.Zero)
                         {
