@@ -150,10 +150,8 @@ namespace WebServices
                         GetValue = (record, index) =>
                         {
                             // Onhand is stored as a 64-bit integer scaled by 10000, so a stored
-                            // 125000 reads back as 12.5 and a stored 5 as 0.0005. Declaring d as
-                            // object boxes the double here, before it is returned.
-                            object d = record.GetFixedField64(index) / 10000d;
-                            return d;
+                            // 125000 reads back as 12.5 and a stored 5 as 0.0005.
+                            return record.GetFixedField64(index) / 10000d;
                         },
                         SetValue = (record, index, value) =>
                         {
@@ -231,8 +229,7 @@ namespace WebServices
                                     // before BuildEntities; otherwise BuildEntities falls back to
                                     // the override's PublicType or, when that is None, to the
                                     // field's stored type.
-                                    UnitOfMeasure uom = ((int)record.GetFixedField16(index)).FromCode();
-                                    return (object)uom;
+                                    return ((int)record.GetFixedField16(index)).FromCode();
                                 },
                                 SetValue = (record, index, value) =>
                                 {
@@ -548,7 +545,6 @@ namespace WebServices
                 // First throws InvalidOperationException if a table's list is empty, which stops
                 // the whole build at that table.
                 FileEntry idEntry = entries.First();
-                int nRecords = entries.Count;
 
                 // The FileEntry name becomes the entity type name and the key into both overrides
                 // and entityTypes, so it has to match an override key such as SO or INVENTORY
@@ -685,10 +681,9 @@ namespace WebServices
                     if (ieee != null)
                     {
                         // Add property to EdmEntityType (and to definition)
-                        var fixedProp = entityType.AddStructuralProperty(fixedField.PublicName, ieee);
                         // Keeping the EDM property on the field definition lets later code go from
                         // a property in a request back to the field it came from.
-                        fixedField.EdmStructuralProperty = fixedProp;
+                        fixedField.EdmStructuralProperty = entityType.AddStructuralProperty(fixedField.PublicName, ieee);
 
                         // Each JSON entry records the raw and public names, the field's offset,
                         // size and index, and the readable type name from FieldTypeToString, so
@@ -793,13 +788,11 @@ namespace WebServices
                             // Collection(Edm.String).
                             var collType = new EdmCollectionType(propType);
                             var collTypeRef = new EdmCollectionTypeReference(collType);
-                            var collProp = entityType.AddStructuralProperty( elasticField.PublicName, collTypeRef);
-                            elasticField.EdmStructuralProperty = collProp;
+                            elasticField.EdmStructuralProperty = entityType.AddStructuralProperty( elasticField.PublicName, collTypeRef);
                         }
                         else
                         {
-                            var prim = entityType.AddStructuralProperty(elasticField.PublicName, propType);
-                            elasticField.EdmStructuralProperty = prim;
+                            elasticField.EdmStructuralProperty = entityType.AddStructuralProperty(elasticField.PublicName, propType);
                         }
                     }
                     else
@@ -810,8 +803,7 @@ namespace WebServices
                         if (idEntry.ComplexFields != null
                             && idEntry.ComplexFields.TryGetValue(elasticField.ComplexField, out var cd))
                         {
-                            var prim = cd.EdmType.AddStructuralProperty( elasticField.PublicName, propType);
-                            elasticField.EdmStructuralProperty = prim;
+                            elasticField.EdmStructuralProperty = cd.EdmType.AddStructuralProperty( elasticField.PublicName, propType);
                         }
                     }
                 }
@@ -837,13 +829,11 @@ namespace WebServices
                         {
                             var collType = new EdmCollectionType(propType);
                             var collTypeRef = new EdmCollectionTypeReference(collType);
-                            var collProp = entityType.AddStructuralProperty( calc.PublicName, collTypeRef);
-                            calc.EdmStructuralProperty = collProp;
+                            calc.EdmStructuralProperty = entityType.AddStructuralProperty( calc.PublicName, collTypeRef);
                         }
                         else
                         {
-                            var prim = entityType.AddStructuralProperty(calc.PublicName, propType);
-                            calc.EdmStructuralProperty = prim;
+                            calc.EdmStructuralProperty = entityType.AddStructuralProperty(calc.PublicName, propType);
                         }
                     }
                 }
@@ -854,7 +844,6 @@ namespace WebServices
 
                 foreach (var rel in idEntry.RelationProperties)
                 {
-                    var relName = rel.Key;
                     RelationDef relField = rel.Value;
                     var publicName = relField.RelationName;
 
@@ -935,7 +924,6 @@ namespace WebServices
                 foreach (var index in idEntry.IndexDefs)
                 {
                     string fieldName = index.Key;
-                    var idx = index.Value;
 
                     // Check if ID is elastic key
                     ElasticFieldDef efd = idEntry.ElasticProperties.Values.FirstOrDefault( f => f.FieldName == fieldName );
@@ -1025,14 +1013,13 @@ namespace WebServices
                                 // their own entity set. Multiplicity is Many for collection
                                 // relations, otherwise ZeroOrOne, so NAME's Customer yields a
                                 // single optional AR entity.
-                                EdmNavigationProperty typeInDefinition = entityType.AddUnidirectionalNavigation(new EdmNavigationPropertyInfo
+                                relDefEntry.EdmNavigationProperty = entityType.AddUnidirectionalNavigation(new EdmNavigationPropertyInfo
                                 {
                                     ContainsTarget = false,
                                     Name = relDefEntry.PublicName,
                                     Target = targetFE.EdmEntityType,
                                     TargetMultiplicity = relDefEntry.IsCollection ? EdmMultiplicity.Many : EdmMultiplicity.ZeroOrOne
                                 });
-                                relDefEntry.EdmNavigationProperty = typeInDefinition;
                             }
                             else
                             {
@@ -1044,14 +1031,14 @@ namespace WebServices
                                     // named with the raw relation name, whatever IsCollection and
                                     // PublicName say; each SO LineItems row therefore gets one
                                     // optional EndUser pointing at NAME.
-                                    EdmNavigationProperty typeInDefinition = ctd.EdmType.AddUnidirectionalNavigation(new EdmNavigationPropertyInfo
+                                    relDefEntry.EdmNavigationProperty = ctd.EdmType.AddUnidirectionalNavigation(new EdmNavigationPropertyInfo
                                     {
                                         ContainsTarget = false,
                                         Name = relationName,
                                         Target = targetFE.EdmEntityType,
                                         TargetMultiplicity = EdmMultiplicity.ZeroOrOne
                                     });
-                                    relDefEntry.EdmNavigationProperty = typeInDefinition;
+
                                 }
                             }
                         }

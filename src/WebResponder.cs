@@ -42,9 +42,7 @@ namespace WebServices {
 		{
 			try
 			{
-				var odataService = new WebServices.Services.ODataService(entityTypes);
-				webServices["odata"] = odataService;
-			
+				webServices["odata"] = new WebServices.Services.ODataService(entityTypes);
 			}
 			catch (Exception ex)
 			{

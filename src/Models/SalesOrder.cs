@@ -58,8 +58,7 @@ namespace WebServices.Models
 							{
 								JObject newLine = new JObject();
 								newLine.Add("type", "AddBOX");
-								JObject json = JObject.FromObject(lineItem2);
-								newLine.Add("box", json);
+								newLine.Add("box", JObject.FromObject(lineItem2));
 								diffArray.Add(newLine);
 								ds--;
 							}
@@ -116,8 +115,7 @@ namespace WebServices.Models
 						{
 							JObject newLine = new JObject();
 							newLine.Add("type", "AddBOX");
-							JObject json = JObject.FromObject(lineItem2);
-							newLine.Add("box", json);
+							newLine.Add("box", JObject.FromObject(lineItem2));
 							diffArray.Add(newLine);
 							ds--;
 							continue;

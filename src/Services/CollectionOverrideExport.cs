@@ -191,8 +191,7 @@ namespace WebServices.Services
                         continue;
                     }
 
-                    int maxSubfieldCount = maxSubfieldByColumnIndex[prop.Index];
-                    if (maxSubfieldCount > 1)
+                    if (maxSubfieldByColumnIndex[prop.Index] > 1)
                     {
                         continue;
                     }

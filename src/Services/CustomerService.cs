@@ -203,8 +203,8 @@ namespace WebServices.Services
             var arMMD = ManagedMMD.GetMMD(dbapl, arDMA);
             var customer = new NameEntity();
 
-            string strFlagString = arMMD.GetFieldString(AccountsReceivableFields.Fields.FlagString, 1);
-            if (Strings.CheckFlagString(strFlagString, "C"))
+            if (Strings.CheckFlagString(arMMD.GetFieldString(AccountsReceivableFields.Fields.FlagString, 1), "C"))
+
             {
                 customer.IsDealer = true;
             }
@@ -358,70 +358,52 @@ namespace WebServices.Services
                 ushort dbapl = pws.dbapl;
                 ManagedMMD nameMMD = ManagedMMD.GetMMD(dbapl, oldPos);
 
-                NameFields.Fields cols = NameFields.Fields.Name;
-                nameMMD.PutField(cols, 0, "");
+                nameMMD.PutField(NameFields.Fields.Name, 0, "");
 
-                cols = NameFields.Fields.AlphaName;
-                nameMMD.PutField(cols, 0, "");
+                nameMMD.PutField(NameFields.Fields.AlphaName, 0, "");
                 int nameCount = 0;
                 for (; nameCount < nameInfo.Names.Length; nameCount++)
                 {
                     string col = nameInfo.Names[nameCount];
 
-                    cols = NameFields.Fields.Name;
-                    nameMMD.PutField(cols, nameCount + 1, col);
+                    nameMMD.PutField(NameFields.Fields.Name, nameCount + 1, col);
 
-                    cols = NameFields.Fields.AlphaName;
-                    nameMMD.PutField(cols, nameCount + 1, Names.MaleAlphaName(col));
+                    nameMMD.PutField(NameFields.Fields.AlphaName, nameCount + 1, Names.MaleAlphaName(col));
                 }
 
-                cols = NameFields.Fields.AlphaName;
                 if (nameInfo.Email.Length > 11)
                 {
-                    nameMMD.PutField(cols, nameCount + 1, nameInfo.Email.Substring(0, 11));
+                    nameMMD.PutField(NameFields.Fields.AlphaName, nameCount + 1, nameInfo.Email.Substring(0, 11));
                 }
                 else
                 {
-                    nameMMD.PutField(cols, nameCount + 1,  nameInfo.Email);
+                    nameMMD.PutField(NameFields.Fields.AlphaName, nameCount + 1,  nameInfo.Email);
                 }
 
-                cols = NameFields.Fields.TelephoneLabel;
-                nameMMD.PutField(cols, 0, "");
-                cols = NameFields.Fields.TelephoneCountry;
-                nameMMD.PutField(cols, 0, "");
-                cols = NameFields.Fields.Telephone;
-                nameMMD.PutField(cols, 0, "");
-                cols = NameFields.Fields.TelephoneExtension;
-                nameMMD.PutField(cols, 0, "");
+                nameMMD.PutField(NameFields.Fields.TelephoneLabel, 0, "");
+                nameMMD.PutField(NameFields.Fields.TelephoneCountry, 0, "");
+                nameMMD.PutField(NameFields.Fields.Telephone, 0, "");
+                nameMMD.PutField(NameFields.Fields.TelephoneExtension, 0, "");
                 int phoneCount = 1;
                 foreach (Phone phone in nameInfo.Phones)
                 {
-                    cols = NameFields.Fields.TelephoneLabel;
-                    nameMMD.PutField(cols, phoneCount, phone.Label);
-                    cols = NameFields.Fields.TelephoneCountry;
-                    nameMMD.PutField(cols, phoneCount, phone.Country);
-                    cols = NameFields.Fields.Telephone;
-                    nameMMD.PutField(cols, phoneCount, phone.Telephone);
-                    cols = NameFields.Fields.TelephoneExtension;
-                    nameMMD.PutField(cols, phoneCount, phone.Extension);
+                    nameMMD.PutField(NameFields.Fields.TelephoneLabel, phoneCount, phone.Label);
+                    nameMMD.PutField(NameFields.Fields.TelephoneCountry, phoneCount, phone.Country);
+                    nameMMD.PutField(NameFields.Fields.Telephone, phoneCount, phone.Telephone);
+                    nameMMD.PutField(NameFields.Fields.TelephoneExtension, phoneCount, phone.Extension);
                     phoneCount++;
                 }
 
-                cols = NameFields.Fields.Address;
-                nameMMD.PutField(cols, 0, "");
+                nameMMD.PutField(NameFields.Fields.Address, 0, "");
                 for (int i = 0; i < nameInfo.Address.Streets.Count; i++)
                 {
-                    nameMMD.PutField(cols, i + 1, nameInfo.Address.Streets[i]);
+                    nameMMD.PutField(NameFields.Fields.Address, i + 1, nameInfo.Address.Streets[i]);
                 }
 
-                cols = NameFields.Fields.City;
-                nameMMD.PutField(cols, 0, nameInfo.Address.City);
-                cols = NameFields.Fields.State;
-                nameMMD.PutField(cols, 0, nameInfo.Address.State);
-                cols = NameFields.Fields.Zip;
-                nameMMD.PutField(cols, 0, nameInfo.Address.Zip);
-                cols = NameFields.Fields.Country;
-                nameMMD.PutField(cols, 0, nameInfo.Address.Country);
+                nameMMD.PutField(NameFields.Fields.City, 0, nameInfo.Address.City);
+                nameMMD.PutField(NameFields.Fields.State, 0, nameInfo.Address.State);
+                nameMMD.PutField(NameFields.Fields.Zip, 0, nameInfo.Address.Zip);
+                nameMMD.PutField(NameFields.Fields.Country, 0, nameInfo.Address.Country);
 
                 ManagedMMD.SaveMMDAndDump(dbapl, nameMMD.Native);
 

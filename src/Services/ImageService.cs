@@ -52,8 +52,8 @@ namespace WebServices.Services
                         using (Image image = Image.FromStream(img1, false, true))
                             image.Save(img2, ImageFormat.Png);
 
-                        var bts = img2.ToArray();
-                        ImageScanningService.FillData(imgm, bts, request.Name, request.Description, "png");
+                        ImageScanningService.FillData(imgm, img2.ToArray(), request.Name, request.Description, "png");
+
                     }
                 }
             }

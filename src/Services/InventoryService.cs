@@ -91,7 +91,6 @@ namespace WebServices.Services
             }
 
             var inventory = new List<InventoryItem>();
-            int idx = 0;
             for (var id = 0; id < ids.Count; id++)
             {
                 //Used this from File.GetRecordDataEx(). It is so convoluted.
@@ -108,7 +107,6 @@ namespace WebServices.Services
                     item.PriceUOM = rec.GetFieldString((ushort)IF.Fields.PriceUnitOfMeasure, 0);
 
                     inventory.Add(item);
-                    idx++;
                 }
                 ManagedMMD.FreeMMD(rec.Native);
                 
@@ -129,12 +127,10 @@ namespace WebServices.Services
             {
                 if (jtemp is JValue jSince)
                 {
-                    long since;
                     string result;
                     try
                     {
-                        since = jSince.Value<long>();
-                        result = GetWebInventoryQuantitiesAsOf(pws, since);
+                        result = GetWebInventoryQuantitiesAsOf(pws, jSince.Value<long>());
                     }
                     catch (FormatException)
                     {
@@ -226,8 +222,8 @@ namespace WebServices.Services
 
                         if (uom == "L" && soldBy > 0)
                         {
-                            var l = (long)Math.Floor(qty_loct / soldBy);
-                            qty += l;
+                            qty += (long)Math.Floor(qty_loct / soldBy);
+
                         }
                         else
                             qty += (long)Math.Floor(qty_loct);

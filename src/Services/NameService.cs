@@ -246,12 +246,11 @@ namespace WebServices.Services
             {
                 return Responses.CreateError("Bad request.");
             }
-            string existingID = dAssociate.NameID;
-            ulong existingDMA = DmaManagement.GetNameDMA(pws, existingID);
+            ulong existingDMA = DmaManagement.GetNameDMA(pws, dAssociate.NameID);
 
 
-            string customerID = dAssociate.CustomerID;
-            ulong customerDMA = DmaManagement.GetNameDMA(pws, customerID);
+            ulong customerDMA = DmaManagement.GetNameDMA(pws, dAssociate.CustomerID);
+
             if (customerDMA == 0)
                 return Responses.CreateError("Customer ID required.");
 

@@ -113,12 +113,11 @@ namespace WebServices.Services
         /// </summary>
         public static void WriteModelToCsdl(IEdmModel model, string fileName)
         {
-            var filePath = fileName;
             var outputSettings = new XmlWriterSettings();
             outputSettings.Indent = true;
             outputSettings.IndentChars = "   ";
 
-            using (XmlWriter writer = XmlWriter.Create(filePath, outputSettings))
+            using (XmlWriter writer = XmlWriter.Create(fileName, outputSettings))
             {
                 // Write the model as CSDL
                 IEnumerable<EdmError> errors;

@@ -144,8 +144,7 @@ namespace WebServices.Services
                 {
                     // Fields without a public name are left out entirely and take no part in
                     // duplicate counting.
-                    var isPublic = !String.IsNullOrEmpty(field.PublicName);
-                    if (!isPublic)
+                    if (String.IsNullOrEmpty(field.PublicName))
                     {
                         continue;
                     }

@@ -270,8 +270,7 @@ namespace WebServices.Services
 
 				if (Native.SedSO.DealerGetSalesorder(mmd))
 				{
-					SalesOrder so = SalesOrderFromMMD(mmd);
-					return Responses.CreateSuccess(JObject.FromObject(so));
+					return Responses.CreateSuccess(JObject.FromObject(SalesOrderFromMMD(mmd)));
 				}
 				else
 				{
@@ -379,8 +378,7 @@ namespace WebServices.Services
 						mmd.PutRelation(2, 0, orderDMA);
 						if (Native.SedSO.DealerGetSalesorder(mmd))
 						{
-							SalesOrder so2 = SalesOrderFromMMD(mmd);
-							return SetupLotInfo(pws, orderDMA, responseType, null, so2);
+							return SetupLotInfo(pws, orderDMA, responseType, null, SalesOrderFromMMD(mmd));
 						}
 						return Responses.CreateError(ServiceStatusCode.GeneralError, "Couldn't read the sales order to set up lot info.");
 					}
@@ -772,8 +770,7 @@ namespace WebServices.Services
 					soObj.Add("item", JObject.FromObject(finalSalesOrder));
 				else if (responseType == SalesOrderWebResponse.New && newSalesOrder != null)
 				{
-					JObject diffs = newSalesOrder.GetDiff(finalSalesOrder);
-					soObj.Add("item", diffs);
+					soObj.Add("item", newSalesOrder.GetDiff(finalSalesOrder));
 				}
 				else
 					soObj.Add("orderID", finalSalesOrder.OrderId);

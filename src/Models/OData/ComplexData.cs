@@ -212,7 +212,7 @@ namespace WebServices.Models.OData
 						// For flags, each code becomes a bit as in GetEnumValues and is matched to
 						// the member with that value. Unmatched codes are dropped, and a string
 						// array of names is returned.
-						var index = s
+						var members = s
 							.Split(new char[] { ',', }, System.StringSplitOptions.RemoveEmptyEntries)
 							.Where(f => (((f.Length == 1)) && Char.IsLetterOrDigit(f[0])))
 							.Select(f => { int i; return 1 << (int.TryParse(f, out i) ? i : char.ToUpper(f[0]) - 'A' + 10); })
@@ -221,7 +221,7 @@ namespace WebServices.Models.OData
 								return EnumType.Members.FirstOrDefault(m => m.Value.Value == f);
 							})
 							.Where(f => f != null);
-						return index.Select(f => f.Name).ToArray();
+						return members.Select(f => f.Name).ToArray();
 					}
 					else
 					{

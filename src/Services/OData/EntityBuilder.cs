@@ -113,16 +113,14 @@ namespace WebServices.Services.OData
                 {
                     foreach (var fixedField in currentFileEntry.FixedProperties.Values)
                     {
-                        var prop = FieldBuilder.MakeFixedField(fixedField, recordMMD);
-                        props.Add(prop);
+                        props.Add(FieldBuilder.MakeFixedField(fixedField, recordMMD));
                     }
                 }
 
                 foreach (var elasticField in currentFileEntry.ElasticProperties.Values.Where(d =>
                     d.EdmStructuralProperty != null && (complexField == null ? string.IsNullOrEmpty(d.ComplexField) : d.ComplexField == complexField)))
                 {
-                    var prop = FieldBuilder.MakeElasticField(elasticField, recordMMD, subIndex);
-                    props.Add(prop);
+                    props.Add(FieldBuilder.MakeElasticField(elasticField, recordMMD, subIndex));
                 }
 
                 // Calculated fields come from the optional override info and are skipped when it
@@ -131,8 +129,7 @@ namespace WebServices.Services.OData
                 {
                     foreach (var calcField in currentFileEntry.OverrideInfo.CalculatedProperties.Values)
                     {
-                        var prop = FieldBuilder.MakeCalculatedField(calcField, recordMMD, subIndex);
-                        props.Add(prop);
+                        props.Add(FieldBuilder.MakeCalculatedField(calcField, recordMMD, subIndex));
                     }
                 }
             }

@@ -155,9 +155,7 @@ namespace WebServices.Services.OData
                 // every record in the set.
                 rootEntity.SelectExpand = odataUri.SelectAndExpand;
                 rootEntity.SetProcessors(odataUri.Filter, odataUri.Search, context);
-                var entitySet = FileEntry.EntitySet;
-
-                var odataWriter = writer.CreateODataResourceSetWriter(entitySet);
+                var odataWriter = writer.CreateODataResourceSetWriter(FileEntry.EntitySet);
                 var start = new ODataResourceSet();
                 // Gives the writer the set name from the URL segment and the file entry's name as
                 // the entity type name.
@@ -343,8 +341,7 @@ namespace WebServices.Services.OData
                 var work = new List<Func<ulong>>();
                 foreach (var entity in arrContent)
                 {
-                    var written = HandleObject((JObject) entity, currentFileEntry);
-                    work.Add(written);
+                    work.Add(HandleObject((JObject) entity, currentFileEntry));
                 }
 
                 foreach (var actual in work)
