@@ -539,9 +539,9 @@ namespace WebServices
         {
             // Each dictionary value is the list of FileEntry records for one table; only the first
             // element is used as the table's descriptor.
-            foreach (var record in fileEntries)
+            foreach (var table in fileEntries)
             {
-                List<FileEntry> entries = record.Value;
+                List<FileEntry> entries = table.Value;
                 // First throws InvalidOperationException if a table's list is empty, which stops
                 // the whole build at that table.
                 FileEntry idEntry = entries.First();
@@ -675,15 +675,15 @@ namespace WebServices
                         fixedField.PublicName = fixedField.FieldName;
                     }
 
-                    IEdmTypeReference ieee = fixedField.PublicType;
+                    IEdmTypeReference publicType = fixedField.PublicType;
                     // Only fields that end up with a type reference get an EDM property and a JSON
                     // entry.
-                    if (ieee != null)
+                    if (publicType != null)
                     {
                         // Add property to EdmEntityType (and to definition)
                         // Keeping the EDM property on the field definition lets later code go from
                         // a property in a request back to the field it came from.
-                        fixedField.EdmStructuralProperty = entityType.AddStructuralProperty(fixedField.PublicName, ieee);
+                        fixedField.EdmStructuralProperty = entityType.AddStructuralProperty(fixedField.PublicName, publicType);
 
                         // Each JSON entry records the raw and public names, the field's offset,
                         // size and index, and the readable type name from FieldTypeToString, so
@@ -707,9 +707,9 @@ namespace WebServices
                 var elasticFields = new JArray();
                 // Elastic fields are handled in the order ElasticProperties enumerates them; their
                 // EDM properties are all nullable.
-                foreach (var ediv in idEntry.ElasticProperties)
+                foreach (var elasticEntry in idEntry.ElasticProperties)
                 {
-                    var elasticField = ediv.Value;
+                    var elasticField = elasticEntry.Value;
                     var fieldName = elasticField.FieldName;
 
                     // A name containing a control character below 32 or any character above 127 is
@@ -845,60 +845,60 @@ namespace WebServices
                 foreach (var rel in idEntry.RelationProperties)
                 {
                     RelationDef relField = rel.Value;
-                    var publicName = relField.RelationName;
+                    var relationName = relField.RelationName;
 
                     // Relations without a name are skipped and get no public name and no JSON
                     // entry.
-                    if (string.IsNullOrEmpty(publicName))
+                    if (string.IsNullOrEmpty(relationName))
                     {
                         continue;
                     }
 
                     // The same printable-ASCII rule as for elastic field names applies to relation
                     // names.
-                    if (publicName.Any(c => c < 32 || c > 127))
+                    if (relationName.Any(c => c < 32 || c > 127))
                     {
                         continue;
                     }
 
                     // The override key is the relation's RelationName, not the key it is stored
                     // under in RelationProperties.
-                    if ( overrideInfo?.RelationOverrides != null && overrideInfo.RelationOverrides.TryGetValue(publicName, out var fo))
+                    if ( overrideInfo?.RelationOverrides != null && overrideInfo.RelationOverrides.TryGetValue(relationName, out var ro))
                     {
-                        if (fo.Skip)
+                        if (ro.Skip)
                         {
                             continue;
                         }
 
                         // IsCollection comes from the override and later decides whether
                         // BuildEntityRelations makes a top-level navigation many-valued.
-                        relField.IsCollection = fo.IsCollection;
-                        if (!string.IsNullOrEmpty(fo.TableDADName))
+                        relField.IsCollection = ro.IsCollection;
+                        if (!string.IsNullOrEmpty(ro.TableDADName))
                         {
                             // TableDADName redirects the relation to another table: NAME's
                             // Customer override sets AR, so BuildEntityRelations looks for an AR
                             // table first.
-                            relField.DADNameOfRelation = fo.TableDADName;
+                            relField.DADNameOfRelation = ro.TableDADName;
                         }
-                        if (!string.IsNullOrEmpty(fo.ComplexField))
+                        if (!string.IsNullOrEmpty(ro.ComplexField))
                         {
                             // A ComplexField moves the relation's navigation onto that group's
                             // entity type in BuildEntityRelations, as with SO's Inventory inside
                             // LineItems.
-                            relField.ComplexField = fo.ComplexField;
+                            relField.ComplexField = ro.ComplexField;
                         }
                         // An empty PublicName in the override keeps RelationName as the public
                         // name.
-                        relField.PublicName = !string.IsNullOrEmpty(fo.PublicName) ? fo.PublicName : publicName;
+                        relField.PublicName = !string.IsNullOrEmpty(ro.PublicName) ? ro.PublicName : relationName;
                     }
                     else
                     {
-                        relField.PublicName = publicName;
+                        relField.PublicName = relationName;
                     }
 
                     // Name is the raw relation name and PublicName the exposed one; DadName is
                     // added below only when a target table name is known.
-                    var relFieldDef = new JObject { new JProperty( "Index", relField.Index ), new JProperty( "Name", publicName ), new JProperty( "PublicName", relField.PublicName ) };
+                    var relFieldDef = new JObject { new JProperty( "Index", relField.Index ), new JProperty( "Name", relationName ), new JProperty( "PublicName", relField.PublicName ) };
 
                     if (!string.IsNullOrEmpty(relField.DADNameOfRelation))
                     {
@@ -995,13 +995,13 @@ namespace WebServices
                     {
                         // A null DADNameOfRelation becomes an empty string, because TryGetValue
                         // throws ArgumentNullException on a null key.
-                        var relator = relDefEntry.DADNameOfRelation ?? "";
+                        var dadName = relDefEntry.DADNameOfRelation ?? "";
 
                         // The target is looked up by the redirected table name first and by the
                         // relation's own name second; with DADNameOfRelation AR, the AR table wins
                         // even if another table shares the relation's name. A relation matching
                         // neither gets no navigation.
-                        if (entityTypes.TryGetValue(relator, out var targetFE) || entityTypes.TryGetValue(relationName, out targetFE))
+                        if (entityTypes.TryGetValue(dadName, out var targetFE) || entityTypes.TryGetValue(relationName, out targetFE))
                         {
                             // TargetFileEntry is what BuildSets later uses to bind the navigation
                             // to the target's entity set.

@@ -176,9 +176,9 @@ namespace WebServices.Services
             var memStream = new MemoryStream();
             IODataResponseMessage message = new InMemoryMessage { Stream = memStream };
             var settings = new ODataMessageWriterSettings() { ODataUri = new ODataUri { ServiceRoot = serviceRoot } };
-            var textWriter = new ODataMessageWriter(message,settings);
+            var messageWriter = new ODataMessageWriter(message,settings);
             var serviceDoc = ODataUtils.GenerateServiceDocument(edmModel);
-            textWriter.WriteServiceDocument(serviceDoc);
+            messageWriter.WriteServiceDocument(serviceDoc);
             return Responses.CreateSuccess(new JValue(Encoding.UTF8.GetString(memStream.ToArray())));
         }
 
@@ -197,7 +197,7 @@ namespace WebServices.Services
                 ODataUriParser uriParser = new ODataUriParser(edmModel, serviceRoot, queryUri);
                 ODataUri uri = uriParser.ParseUri();
 
-                var rollback = uri.Path.FirstSegment.Identifier;
+                var firstIdentifier = uri.Path.FirstSegment.Identifier;
 
                 // Each request gets a fresh start translator and context bound to the caller's
                 // database handle and claims.
@@ -249,7 +249,7 @@ namespace WebServices.Services
                 ODataUriParser uriParser = new ODataUriParser(edmModel, serviceRoot, queryUri);
                 ODataUri uri = uriParser.ParseUri();
 
-                var rollback = uri.Path.FirstSegment.Identifier;
+                var firstIdentifier = uri.Path.FirstSegment.Identifier;
 
                 RootPathTranslator translator = new StartTranslator(new PilotODataContext(pws.dbapl, entityTypes, setsToFileEntry, entityToFileEntry, claimsPrincipal));
 

@@ -158,9 +158,9 @@ namespace WebServices.Models.OData {
         case BelrelorConstants.DataTypes._STRING:
         case BelrelorConstants.DataTypes._FLAGSTRING:
           // The text is written byte by byte as ASCII, cut or padded with zeros to FieldSize.
-          var strValue = System.Text.Encoding.ASCII.GetBytes(Convert.ToString(value.Value).PadRight(FieldSize, '\0'));
+          var bytes = System.Text.Encoding.ASCII.GetBytes(Convert.ToString(value.Value).PadRight(FieldSize, '\0'));
           for (int i = 0; i < FieldSize; i++)
-            recordMMD.PutFixedField8(fieldOffset + i, strValue[i]);
+            recordMMD.PutFixedField8(fieldOffset + i, bytes[i]);
           break;
         case BelrelorConstants.DataTypes._DATE:
           DateTime date = Convert.ToDateTime(value.Value);

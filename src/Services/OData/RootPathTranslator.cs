@@ -301,9 +301,9 @@ namespace WebServices.Services.OData
                     // saving.
                     return () =>
                     {
-                        foreach (var built in finishers)
+                        foreach (var finisher in finishers)
                         {
-                            built();
+                            finisher();
                         }
 
                         // The finishers have already run at this point, so the relation DMAs are

@@ -164,13 +164,13 @@ namespace WebServices.Services.OData
             }
             else if (segment.Identifier == "Index")
             {
-                var complexProp = new ODataProperty();
-                complexProp.Name = "Index";
-                complexProp.PrimitiveTypeKind = EdmPrimitiveTypeKind.Int32;
-                complexProp.Value = subIndex ?? 0;
+                var indexProp = new ODataProperty();
+                indexProp.Name = "Index";
+                indexProp.PrimitiveTypeKind = EdmPrimitiveTypeKind.Int32;
+                indexProp.Value = subIndex ?? 0;
                 return new EntityValueProperty()
                 {
-                    Property = complexProp
+                    Property = indexProp
                 };
             }
 

@@ -42,12 +42,13 @@ namespace WebServices.Services.OData.Filter.Visitors
                         }
                         else if (entity.FileEntry.FixedProperties.TryGetValue(nodeIn.Property.Name, out FixedFieldDef fixedProperty))
                         {
-                            var buffer = r.GetFixedField16(fixedProperty.Offset);
+                            var days = r.GetFixedField16(fixedProperty.Offset);
                             // The fixed field holds a day count from 1 January 1900: 0 gives
                             // 1900-01-01 and 1 gives 1900-01-02.
-                            var offset = new System.DateTime(1900, 1, 1);
-                            var dayOffset = TimeSpan.FromDays(buffer);
-                            var date = offset + dayOffset;
+                            var baseDate = new System.DateTime(1900, 1, 1);
+                            var dayOffset = TimeSpan.FromDays(days);
+                            var date = baseDate + dayOffset;
+
                             return (Date)date;
                         }
                         // Reached when the name is in neither map or when elastic text fails to
