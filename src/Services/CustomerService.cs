@@ -72,9 +72,9 @@ namespace WebServices.Services
 
             for (int i = 0; i < nameInfo.Names.Length; i++)
             {
-                string col = nameInfo.Names[i];
-                nameMMD.PutField(NameFields.Fields.Name, i + 1, col);
-                nameMMD.PutField(NameFields.Fields.AlphaName, i + 1, Names.MaleAlphaName(col));
+                string name = nameInfo.Names[i];
+                nameMMD.PutField(NameFields.Fields.Name, i + 1, name);
+                nameMMD.PutField(NameFields.Fields.AlphaName, i + 1, Names.MaleAlphaName(name));
             }
 
             nameMMD.PutField(NameFields.Fields.AlphaName,
@@ -162,10 +162,10 @@ namespace WebServices.Services
             string userName = string.IsNullOrEmpty(loginInfo.Email) ? loginInfo.UserName : loginInfo.Email;
             string password = data["password"].Value<string>();
 
-            ulong dmaArDirect = ConfirmCustomer(pws, userName, password);
-            if (dmaArDirect != 0)
+            ulong arDMA = ConfirmCustomer(pws, userName, password);
+            if (arDMA != 0)
             {
-                NameEntity customer = SelectName(pws, dmaArDirect);
+                NameEntity customer = SelectName(pws, arDMA);
                 customer.Email = userName;
 
                 var response = JObject.FromObject(customer);
@@ -260,9 +260,9 @@ namespace WebServices.Services
             var nameKey = new byte[40];
             Encoding.ASCII.GetBytes(userName, 0, Math.Min(10, userName.Length), nameKey, 0);
 
-            short reclock = 0;
+            short step = 0;
             ulong recpos;
-            while ((recpos = Record.IndexStep(database, ManagedGlobalDatabases.ArIx1(database).Native, nameKey, reclock)) != 0
+            while ((recpos = Record.IndexStep(database, ManagedGlobalDatabases.ArIx1(database).Native, nameKey, step)) != 0
                    && string.Compare(userName, 0,
                         Encoding.ASCII.GetString(nameKey, 0, Helpers.Strlen(nameKey)),
                         0, Math.Min(10, userName.Length), true) == 0)
@@ -275,7 +275,7 @@ namespace WebServices.Services
 
                 try
                 {
-                    reclock = 1;
+                    step = 1;
 
                     if (Acstuf.DatabaseIsSeedCompany())
                     {
@@ -311,9 +311,9 @@ namespace WebServices.Services
             var nameKey = new byte[40];
             Encoding.ASCII.GetBytes(nameOrId, 0, Math.Min(10, nameOrId.Length), nameKey, 0);
 
-            short reclock = 0;
+            short step = 0;
             ulong dmaName;
-            while ((dmaName = Record.IndexStep(database, ManagedGlobalDatabases.NameIx1(database).Native, nameKey, reclock)) != 0 
+            while ((dmaName = Record.IndexStep(database, ManagedGlobalDatabases.NameIx1(database).Native, nameKey, step)) != 0 
                    && string.Compare(nameOrId, 0,
                         Encoding.ASCII.GetString(nameKey, 0, Helpers.Strlen(nameKey)),
                         0, Math.Min(10, nameOrId.Length), true) == 0)
@@ -326,7 +326,7 @@ namespace WebServices.Services
 
                 try
                 {
-                    reclock = 1;
+                    step = 1;
                     if (nameMMD.GetFieldString(NameFields.Fields.IdNumber, 0) == nameOrId
                         || nameMMD.GetFieldString(NameFields.Fields.Name, 0) == nameOrId)
                     {
@@ -364,11 +364,11 @@ namespace WebServices.Services
                 int nameCount = 0;
                 for (; nameCount < nameInfo.Names.Length; nameCount++)
                 {
-                    string col = nameInfo.Names[nameCount];
+                    string name = nameInfo.Names[nameCount];
 
-                    nameMMD.PutField(NameFields.Fields.Name, nameCount + 1, col);
+                    nameMMD.PutField(NameFields.Fields.Name, nameCount + 1, name);
 
-                    nameMMD.PutField(NameFields.Fields.AlphaName, nameCount + 1, Names.MaleAlphaName(col));
+                    nameMMD.PutField(NameFields.Fields.AlphaName, nameCount + 1, Names.MaleAlphaName(name));
                 }
 
                 if (nameInfo.Email.Length > 11)

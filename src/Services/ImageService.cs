@@ -38,32 +38,32 @@ namespace WebServices.Services
             if (string.IsNullOrEmpty(request.ImageBytes))
                 return Responses.CreateError(ImageStatusCode.BadRequest, "No image bytes given");
 
-            var imgm = ManagedMMD.MakeMMD(pws.dbapl, ManagedGlobalDatabases.ImageFile(pws.dbapl));
+            var imageMMD = ManagedMMD.MakeMMD(pws.dbapl, ManagedGlobalDatabases.ImageFile(pws.dbapl));
 
-            var b64 = Convert.FromBase64String(request.ImageBytes);
+            var imageBytes = Convert.FromBase64String(request.ImageBytes);
 
             //Some images are not storable, this is how we check
             try
             {
-                using (MemoryStream img1 = new MemoryStream(b64))
+                using (MemoryStream source = new MemoryStream(imageBytes))
                 {
-                    using (MemoryStream img2 = new MemoryStream())
+                    using (MemoryStream png = new MemoryStream())
                     {
-                        using (Image image = Image.FromStream(img1, false, true))
-                            image.Save(img2, ImageFormat.Png);
+                        using (Image image = Image.FromStream(source, false, true))
+                            image.Save(png, ImageFormat.Png);
 
-                        ImageScanningService.FillData(imgm, img2.ToArray(), request.Name, request.Description, "png");
+                        ImageScanningService.FillData(imageMMD, png.ToArray(), request.Name, request.Description, "png");
 
                     }
                 }
             }
             catch (Exception)
             {
-                ManagedMMD.FreeMMD(imgm.Native);
+                ManagedMMD.FreeMMD(imageMMD.Native);
                 return Responses.CreateError(ImageStatusCode.BadRequest, "Not a storable image");
             }
 
-            Belrelor.Image.ImageManagementService.FileImage(pws, imgm);
+            Belrelor.Image.ImageManagementService.FileImage(pws, imageMMD);
             return Responses.Success;
         }
     }

@@ -61,9 +61,9 @@ namespace WebServices.Services
                 if (search.ById)
                 {
                     var iix = ManagedGlobalDatabases.InventoryIx1(db);
-                    var b = Encoding.ASCII.GetBytes(keyword.ToUpper().PadRight(40, '\0'));
-                    ulong resultAddr = WebServices.Native.Record.IndexBest(db, iix.Native, b);
-                    if (string.Equals(Encoding.ASCII.GetString(b, 0, Helpers.Strlen(b)), keyword, System.StringComparison.InvariantCultureIgnoreCase))
+                    var key = Encoding.ASCII.GetBytes(keyword.ToUpper().PadRight(40, '\0'));
+                    ulong resultAddr = WebServices.Native.Record.IndexBest(db, iix.Native, key);
+                    if (string.Equals(Encoding.ASCII.GetString(key, 0, Helpers.Strlen(key)), keyword, System.StringComparison.InvariantCultureIgnoreCase))
                     {
                         ids.Add(resultAddr);
                     }
@@ -73,14 +73,14 @@ namespace WebServices.Services
                     var kwLength = Math.Min(keyword.Length, 8);
                     var iix = ManagedGlobalDatabases.InventoryIx9(db);
                     short step = 0;
-                    var b = Encoding.ASCII.GetBytes(keyword.ToUpper().PadRight(40, '\0'));
+                    var key = Encoding.ASCII.GetBytes(keyword.ToUpper().PadRight(40, '\0'));
                     while(true)
                     {
-                        ulong k = Record.IndexStep(db, iix.Native, b, step);
-                        if (k == 0 || string.Compare(Encoding.ASCII.GetString(b, 0, Helpers.Strlen(b)), 0, keyword, 0, kwLength, true) != 0)
+                        ulong dma = Record.IndexStep(db, iix.Native, key, step);
+                        if (dma == 0 || string.Compare(Encoding.ASCII.GetString(key, 0, Helpers.Strlen(key)), 0, keyword, 0, kwLength, true) != 0)
                             break;
 
-                        ids.Add(k);
+                        ids.Add(dma);
                         if (step == 0)
                         {
                             step = 1;
@@ -91,10 +91,10 @@ namespace WebServices.Services
             }
 
             var inventory = new List<InventoryItem>();
-            for (var id = 0; id < ids.Count; id++)
+            for (var i = 0; i < ids.Count; i++)
             {
                 //Used this from File.GetRecordDataEx(). It is so convoluted.
-                var rec = ManagedMMD.GetMMD(db, ids[id]);
+                var rec = ManagedMMD.GetMMD(db, ids[i]);
                 var flags = rec.GetFieldString((ushort)IF.Fields.FlagString, 0);
                 
                 if (Strings.CheckFlagString(flags, "WEB") && !Strings.CheckFlagString(flags, "DRM"))
@@ -180,16 +180,16 @@ namespace WebServices.Services
             var relCount = record.RelationCount((UInt16)IF.Rels.Lot);
             for (int r = 1; r <= relCount; r++)
             {
-                ulong relAddr = record.GetRelation((UInt16)IF.Rels.Lot, r);
-                ManagedMMD relation;
-                relation = ManagedMMD.GetMMD(curDB, relAddr);
+                ulong lotDMA = record.GetRelation((UInt16)IF.Rels.Lot, r);
+                ManagedMMD lotMMD;
+                lotMMD = ManagedMMD.GetMMD(curDB, lotDMA);
 
                 try
                 {
-                    if (Strings.CheckFlagString(relation.GetFieldString((ushort)LF.Fields.FlagString, 0), "ATQ,BRE,CNS,CUS,DRM,FOU,GRD,HLD,IND,LOQ,NOW,NOX,PMT,PRD,REG,RJT,RTN,STK,STP,TRL,WHL"))
+                    if (Strings.CheckFlagString(lotMMD.GetFieldString((ushort)LF.Fields.FlagString, 0), "ATQ,BRE,CNS,CUS,DRM,FOU,GRD,HLD,IND,LOQ,NOW,NOX,PMT,PRD,REG,RJT,RTN,STK,STP,TRL,WHL"))
                         continue;
 
-                    var loc = relation.GetFieldString((ushort)LF.Fields.LocationDesc, 0);
+                    var loc = lotMMD.GetFieldString((ushort)LF.Fields.LocationDesc, 0);
                     var idx = loc.IndexOf(":");
                     var location = idx >= 0 ? loc.Substring(idx + 1) : "";
                     var packType = idx >= 0 ? loc.Substring(0, idx) : loc;
@@ -203,21 +203,21 @@ namespace WebServices.Services
                     if (locations == null || locations.Count == 0 || locations.Any(l => l.Equals(location, StringComparison.InvariantCultureIgnoreCase)))
                     {
 
-                        var onHand = Belrelor.Records.FieldIndices.LotFields.FixedFields.GetOnHand(relation);
+                        var onHand = Belrelor.Records.FieldIndices.LotFields.FixedFields.GetOnHand(lotMMD);
                         //This usually means the record was cut off by records larger than itself. Discard it.
                         if (onHand < 0)
                         {
                             continue;
                         }
 
-                        Native.SedInv.GetLotCommitted(relation.Native, out double qty_committed);
+                        Native.SedInv.GetLotCommitted(lotMMD.Native, out double qty_committed);
                         qty_committed *= 10000;
-                        double cost = relation.GetFieldDouble((ushort)LF.Fields.UnitCost, 0) / 10000.0d;
+                        double cost = lotMMD.GetFieldDouble((ushort)LF.Fields.UnitCost, 0) / 10000.0d;
 
 
                         //Now take this quantity and convert it to the inventory units of measure
                         double qty_loct = onHand - qty_committed;
-                        Native.SedSI.FromLotUOMf(ref qty_loct, uom, ref cost, relAddr, relation.Native, packType);
+                        Native.SedSI.FromLotUOMf(ref qty_loct, uom, ref cost, lotDMA, lotMMD.Native, packType);
                         qty_loct = Math.Floor(qty_loct / 10000.0d);
 
                         if (uom == "L" && soldBy > 0)
@@ -233,7 +233,7 @@ namespace WebServices.Services
                 }
                 finally
                 {
-                    ManagedMMD.FreeMMD(relation.Native);
+                    ManagedMMD.FreeMMD(lotMMD.Native);
                 }
             }
 
@@ -252,7 +252,7 @@ namespace WebServices.Services
             UInt16 db = 1;
 
             var result = new JArray();
-            byte[] b = new byte[40];
+            byte[] key = new byte[40];
 
             var iix = ManagedGlobalDatabases.InventoryIx1(db);
             short step = 0;
@@ -260,11 +260,11 @@ namespace WebServices.Services
             {
 
                 //Used this from File.GetRecordDataEx(). It is so convoluted.
-                ulong k = Record.IndexStep(db, iix.Native, b, step);
+                ulong dma = Record.IndexStep(db, iix.Native, key, step);
                 step = 1; //Grab everything.
-                if (k == 0)
+                if (dma == 0)
                     break;
-                Belrelor.ManagedMMD record = Belrelor.ManagedMMD.GetMMD(db, k);
+                Belrelor.ManagedMMD record = Belrelor.ManagedMMD.GetMMD(db, dma);
                 var flags = record.GetFieldString((ushort)IF.Fields.FlagString, 0);
 
                 if (Strings.CheckFlagString(flags, "W") || Strings.CheckFlagString(flags, "WEB"))
@@ -299,12 +299,12 @@ namespace WebServices.Services
                 var key = new byte[Math.Max(Encoding.ASCII.GetByteCount(id) + 1, 40)];
                 
                 Encoding.ASCII.GetBytes(id.ToUpper(), 0, id.Length, key, 0);
-                ulong k = Record.IndexExact(db, iix.Native, key);
+                ulong dma = Record.IndexExact(db, iix.Native, key);
 
                 if (id.Equals(Encoding.ASCII.GetString(key, 0, Helpers.Strlen(key)), StringComparison.InvariantCultureIgnoreCase))
                 {
                     //Used this from File.GetRecordDataEx(). It is so convoluted.
-                    var record = ManagedMMD.GetMMD(db, k);
+                    var record = ManagedMMD.GetMMD(db, dma);
                     var flags = record.GetFieldString((ushort)IF.Fields.FlagString, 0);
 
                     if (Strings.CheckFlagString(flags, "W,WEB") && !Strings.CheckFlagString(flags, "DRM"))

@@ -195,96 +195,96 @@ namespace WebServices.Services
 
             ulong customerAR = DmaManagement.GetARDMA(pws, customerDMA);
 
-            ManagedMMD relation;
-            relation = default(ManagedMMD);
+            ManagedMMD arMMD;
+            arMMD = default(ManagedMMD);
             try
             {
                 // Use default name db
-                relation = ManagedMMD.GetMMD(1, customerAR);
+                arMMD = ManagedMMD.GetMMD(1, customerAR);
                 if (shipTo)
                 {
-                    var count = relation.RelationCount(2);
+                    var count = arMMD.RelationCount(2);
                     for (int r = 1; r <= count; r++)
                     {
-                        if (relation.GetRelation(2, r) == existingDMA)
+                        if (arMMD.GetRelation(2, r) == existingDMA)
                         {
                             return Responses.CreateSuccess("warning: Already has ship to.");
                         }
                     }
-                    relation.AddRelation(2, 1, existingDMA);
+                    arMMD.AddRelation(2, 1, existingDMA);
                 }
                 else
                 {
-                    var count = relation.RelationCount(13);
+                    var count = arMMD.RelationCount(13);
                     for (UInt16 r = 1; r <= count; r++)
                     {
-                        if (relation.GetRelation(13, r) == existingDMA)
+                        if (arMMD.GetRelation(13, r) == existingDMA)
                         {
                             return Responses.CreateSuccess("warning: Already has end user.");
                         }
                     }
-                    relation.AddRelation(13, 1, existingDMA);
+                    arMMD.AddRelation(13, 1, existingDMA);
                 }
 
-                ManagedMMD.SaveMMDAndDump(1, relation.Native);
+                ManagedMMD.SaveMMDAndDump(1, arMMD.Native);
 
                 return Responses.Success;
             }
             finally
             {
-                if (relation.Native != IntPtr.Zero)
+                if (arMMD.Native != IntPtr.Zero)
                 {
-                    ManagedMMD.FreeMMD(relation.Native);
+                    ManagedMMD.FreeMMD(arMMD.Native);
                 }
             }
         }
 
         public string DisassociateName(ManagedPWS pws, JToken data)
         {
-            var dAssociate = data.ToObject<DisassociateRequest>();
-            if (dAssociate == null || !dAssociate.IsValid())
+            var disassociateName = data.ToObject<DisassociateRequest>();
+            if (disassociateName == null || !disassociateName.IsValid())
             {
                 return Responses.CreateError("Bad request.");
             }
-            ulong existingDMA = DmaManagement.GetNameDMA(pws, dAssociate.NameID);
+            ulong existingDMA = DmaManagement.GetNameDMA(pws, disassociateName.NameID);
 
 
-            ulong customerDMA = DmaManagement.GetNameDMA(pws, dAssociate.CustomerID);
+            ulong customerDMA = DmaManagement.GetNameDMA(pws, disassociateName.CustomerID);
 
             if (customerDMA == 0)
                 return Responses.CreateError("Customer ID required.");
 
-            bool shipTo = dAssociate.Type.Equals("shipTo", StringComparison.InvariantCultureIgnoreCase);
+            bool shipTo = disassociateName.Type.Equals("shipTo", StringComparison.InvariantCultureIgnoreCase);
 
             ulong customerAR = DmaManagement.GetARDMA(pws, customerDMA);
 
-            ManagedMMD relation;
-            relation = default(ManagedMMD);
+            ManagedMMD arMMD;
+            arMMD = default(ManagedMMD);
             try
             {
-                relation = ManagedMMD.GetMMD(1, customerAR);
+                arMMD = ManagedMMD.GetMMD(1, customerAR);
                 if (shipTo)
                 {
-                    var count = relation.RelationCount(2);
+                    var count = arMMD.RelationCount(2);
                     for (int r = 1; r <= count; r++)
                     {
-                        if (relation.GetRelation(2, r) == existingDMA)
+                        if (arMMD.GetRelation(2, r) == existingDMA)
                         {
-                            relation.DeleteRelation(2, r);
-                            ManagedMMD.SaveMMDAndDump(1, relation.Native);
+                            arMMD.DeleteRelation(2, r);
+                            ManagedMMD.SaveMMDAndDump(1, arMMD.Native);
                             return Responses.Success;
                         }
                     }
                 }
                 else
                 {
-                    var count = relation.RelationCount(13);
+                    var count = arMMD.RelationCount(13);
                     for (UInt16 r = 1; r <= count; r++)
                     {
-                        if (relation.GetRelation(13, r) == existingDMA)
+                        if (arMMD.GetRelation(13, r) == existingDMA)
                         {
-                            relation.DeleteRelation(13, r);
-                            ManagedMMD.SaveMMDAndDump(1, relation.Native);
+                            arMMD.DeleteRelation(13, r);
+                            ManagedMMD.SaveMMDAndDump(1, arMMD.Native);
                             return Responses.Success;
                         }
                     }
@@ -293,9 +293,9 @@ namespace WebServices.Services
             }
             finally
             {
-                if (relation.Native != IntPtr.Zero)
+                if (arMMD.Native != IntPtr.Zero)
                 {
-                    ManagedMMD.FreeMMD(relation.Native);
+                    ManagedMMD.FreeMMD(arMMD.Native);
                 }
             }
         }
