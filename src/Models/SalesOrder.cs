@@ -33,9 +33,10 @@ namespace WebServices.Models
 
 		/// <summary>
 		/// Example: submitted A,B against stored A,BOX,B with equal prices gives Same, then AddBOX
-		/// (ds-- holds B back), then Same when B meets B. A line whose InventoryItem is null on
-		/// either side adds no entry. Differing ids where neither is BOX also add no entry. The
+		/// (selfIndex-- holds B back), then Same when B meets B. A line whose InventoryItem is null
+		/// on either side adds no entry. Differing ids where neither is BOX also add no entry. The
 		/// walk stops at the end of the shorter list.
+
 		/// </summary>
 		public static JArray GetDiff(this SalesOrder self, SalesOrder fullOrder)
 		{
@@ -44,38 +45,38 @@ namespace WebServices.Models
 			var diffArray = new JArray();
 			if (selfCount != theirCount)
 			{
-				for (int ds = 0, sd = 0; ds < selfCount && sd < theirCount; ds++, sd++)
+				for (int selfIndex = 0, theirIndex = 0; selfIndex < selfCount && theirIndex < theirCount; selfIndex++, theirIndex++)
 				{
-					var lineItem = self.LineItems[ds];
-					var lineItem2 = fullOrder.LineItems[sd];
-					if (lineItem.InventoryItem != null && lineItem2.InventoryItem != null)
+					var lineItem = self.LineItems[selfIndex];
+					var theirLineItem = fullOrder.LineItems[theirIndex];
+					if (lineItem.InventoryItem != null && theirLineItem.InventoryItem != null)
 					{
 						var item = lineItem.InventoryItem;
-						var item2 = lineItem2.InventoryItem;
-						if (item.Id != item2.Id)
+						var theirItem = theirLineItem.InventoryItem;
+						if (item.Id != theirItem.Id)
 						{
-							if (item2.Id == "BOX")
+							if (theirItem.Id == "BOX")
 							{
 								JObject newLine = new JObject();
 								newLine.Add("type", "AddBOX");
-								newLine.Add("box", JObject.FromObject(lineItem2));
+								newLine.Add("box", JObject.FromObject(theirLineItem));
 								diffArray.Add(newLine);
-								ds--;
+								selfIndex--;
 							}
 							else if (item.Id == "BOX")
 							{
 								JObject line = new JObject();
 								line.Add("type", "RemoveBOX");
 								diffArray.Add(line);
-								sd--;
+								theirIndex--;
 							}
 						}
-						else if (lineItem.UnitPrice != lineItem2.UnitPrice)
+						else if (lineItem.UnitPrice != theirLineItem.UnitPrice)
 						{
 							JObject newLine = new JObject();
 							newLine.Add("type", "PriceChange");
 							// newPrice carries the stored order's price, formatted as a string.
-							newLine.Add("newPrice", lineItem2.UnitPrice.ToString());
+							newLine.Add("newPrice", theirLineItem.UnitPrice.ToString());
 							diffArray.Add(newLine);
 						}
 						else
@@ -103,21 +104,21 @@ namespace WebServices.Models
 			var diffArray = new JArray();
 			if (selfCount != theirCount)
 			{
-				for (int ds = 0, sd = 0; ds < selfCount && sd < theirCount; ds++, sd++)
+				for (int selfIndex = 0, theirIndex = 0; selfIndex < selfCount && theirIndex < theirCount; selfIndex++, theirIndex++)
 				{
-					var lineItem = self.LineItems[ds];
-					var lineItem2 = fullOrder.LineItems[sd];
-					if (lineItem.InventoryItem != null && lineItem2.InventoryItem != null)
+					var lineItem = self.LineItems[selfIndex];
+					var theirLineItem = fullOrder.LineItems[theirIndex];
+					if (lineItem.InventoryItem != null && theirLineItem.InventoryItem != null)
 					{
 						var item = lineItem.InventoryItem;
-						var item2 = lineItem2.InventoryItem;
-						if (item.Id != item2.Id)
+						var theirItem = theirLineItem.InventoryItem;
+						if (item.Id != theirItem.Id)
 						{
 							JObject newLine = new JObject();
 							newLine.Add("type", "AddBOX");
-							newLine.Add("box", JObject.FromObject(lineItem2));
+							newLine.Add("box", JObject.FromObject(theirLineItem));
 							diffArray.Add(newLine);
-							ds--;
+							selfIndex--;
 							continue;
 						}
 

@@ -175,20 +175,20 @@ namespace WebServices.Services
 
 				ManagedMMD mmd = ManagedMMD.MakeMMD();
 
-				NewSalesOrder_toMMD(pws, mmd, customerDMA, so);
+				NewSalesOrderToMMD(pws, mmd, customerDMA, so);
 
-				int createSO = Native.SedSO.DealerCreateSalesorder(mmd);
+				int createResult = Native.SedSO.DealerCreateSalesorder(mmd);
 
-				if (createSO == 0)
+				if (createResult == 0)
 				{
-					SalesOrder so2 = SalesOrderFromMMD(mmd);
+					SalesOrder createdOrder = SalesOrderFromMMD(mmd);
 					ulong soDMA = mmd.GetRelation(WebSalesOrderFields.SO_number, 0);
 
 					if(setupLotInfo)
 					{
 						Native.Tile0.OutProbe("Sales order created, setting up lot info");
 						ManagedMMD.FreeMMD(mmd.Native);
-						return SetupLotInfo(pws, soDMA, responseType, so, so2);
+						return SetupLotInfo(pws, soDMA, responseType, so, createdOrder);
 					}
 					else
 					{
@@ -199,23 +199,23 @@ namespace WebServices.Services
 						soObj.Add("messageID", pwsWebView.WebPopupMsgID);
 
 						if (responseType == SalesOrderWebResponse.Full)
-							soObj.Add("item", JObject.FromObject(so2));
+							soObj.Add("item", JObject.FromObject(createdOrder));
 						else if (responseType == SalesOrderWebResponse.New)
-							soObj.Add("item", so.GetDiff(so2));
+							soObj.Add("item", so.GetDiff(createdOrder));
 						else
-							soObj.Add("orderID", so2.OrderId);
+							soObj.Add("orderID", createdOrder.OrderId);
 
 						ManagedMMD.FreeMMD(mmd.Native);
 						return Responses.CreateSuccess(soObj);
 					}
 				}
-				else if (createSO == 1)
+				else if (createResult == 1)
 				{
 					Native.Tile0.OutProbe("Couldn't create sales order.");
 					ManagedMMD.FreeMMD(mmd.Native);
 					return Responses.CreateError(ServiceStatusCode.GeneralError, "Couldn't create sales order.");
 				}
-				else if (createSO == 2)
+				else if (createResult == 2)
 				{
 					ManagedMMD.FreeMMD(mmd.Native);
 					string message = "Sales order with id " + so.OrderID + " already exists";
@@ -251,7 +251,7 @@ namespace WebServices.Services
 			if (nameDMA == 0)
 				return Responses.CreateError(ServiceStatusCode.RequestError, "Not a valid customer.");
 
-			ulong ARDMA = DmaManagement.GetARDMA(pws, nameDMA);
+			ulong arDMA = DmaManagement.GetARDMA(pws, nameDMA);
 
 			ulong orderDMA = DmaManagement.GetOrderDMA(pws, orderId);
 
@@ -265,7 +265,7 @@ namespace WebServices.Services
 			try
 			{
 				mmd.PutField(1, 0, orderId);
-				mmd.PutRelation(1, 0, ARDMA);
+				mmd.PutRelation(1, 0, arDMA);
 				mmd.PutRelation(2, 0, orderDMA);
 
 				if (Native.SedSO.DealerGetSalesorder(mmd))
@@ -372,9 +372,9 @@ namespace WebServices.Services
 					ManagedMMD mmd = ManagedMMD.MakeMMD();
 					try
 					{
-						ulong ARDMA = DmaManagement.GetARDMA(pws, nameDMA);
+						ulong arDMA = DmaManagement.GetARDMA(pws, nameDMA);
 						mmd.PutField(1, 0, orderId);
-						mmd.PutRelation(1, 0, ARDMA);
+						mmd.PutRelation(1, 0, arDMA);
 						mmd.PutRelation(2, 0, orderDMA);
 						if (Native.SedSO.DealerGetSalesorder(mmd))
 						{
@@ -642,7 +642,7 @@ namespace WebServices.Services
 					int count = mmd.SubfieldCount(2);
 					for (int i = 1; i < count + 1; i++)
 					{
-						var endUser = new SimpleEntity()
+						var shipTo = new SimpleEntity()
 						{
 							Id = mmd.GetFieldString(2, i),
 							Name = mmd.GetFieldString(3, i),
@@ -654,7 +654,7 @@ namespace WebServices.Services
 							Zip = mmd.GetFieldString(9, i)
 						};
 
-						shipToList.Add(endUser);
+						shipToList.Add(shipTo);
 					}
 
 					return shipToList;
@@ -917,15 +917,15 @@ namespace WebServices.Services
 			{
 				LineItem lineItem = salesOrder.LineItems[i];
 
-				ulong endedUserDMA = DmaManagement.GetNameDMA(pws, lineItem.EndUser.Id);
-				mmd.PutRelation(WebSalesOrderFields.SO_enduser, 1 + i, endedUserDMA);
+				ulong endUserDMA = DmaManagement.GetNameDMA(pws, lineItem.EndUser.Id);
+				mmd.PutRelation(WebSalesOrderFields.SO_enduser, 1 + i, endUserDMA);
 				mmd.PutField(WebSalesOrderFields.SO_enduser, 1 + i, lineItem.EndUser.Id);
 
 				mmd.PutField(WebSalesOrderFields.SO_qty_ordered, 1 + i, lineItem.QuantityOrdered.ToString());
 				mmd.PutField(WebSalesOrderFields.SO_uom, 1 + i, lineItem.UnitOfMeasure);
 
-				ulong invItemDMA = DmaManagement.GetInventoryItemDMA(pws, lineItem.InventoryItem.Id);
-				mmd.PutRelation(WebSalesOrderFields.SO_inventory, 1 + i, invItemDMA);
+				ulong inventoryItemDMA = DmaManagement.GetInventoryItemDMA(pws, lineItem.InventoryItem.Id);
+				mmd.PutRelation(WebSalesOrderFields.SO_inventory, 1 + i, inventoryItemDMA);
 				mmd.PutField(WebSalesOrderFields.SO_inventory, 1 + i, lineItem.InventoryItem.Id);
 
 				mmd.PutField(WebSalesOrderFields.SO_howpak, 1 + i, lineItem.Packaging);
@@ -936,7 +936,7 @@ namespace WebServices.Services
 			}
 		}
 
-		void NewSalesOrder_toMMD(ManagedPWS pws, ManagedMMD mmd, ulong nameDMA, NewSalesOrder salesOrder)
+		void NewSalesOrderToMMD(ManagedPWS pws, ManagedMMD mmd, ulong nameDMA, NewSalesOrder salesOrder)
 		{
 			// Get things into the sales order mmd
 			if (salesOrder.OrderID.Length > 0)
@@ -974,15 +974,15 @@ namespace WebServices.Services
 			{
 				LineItem lineItem = salesOrder.LineItems[i];
 
-				ulong endedUserDMA = DmaManagement.GetNameDMA(pws, lineItem.EndUser.Id);
-				mmd.PutRelation(WebSalesOrderFields.SO_enduser, 1 + i, endedUserDMA);
+				ulong endUserDMA = DmaManagement.GetNameDMA(pws, lineItem.EndUser.Id);
+				mmd.PutRelation(WebSalesOrderFields.SO_enduser, 1 + i, endUserDMA);
 				mmd.PutField(WebSalesOrderFields.SO_enduser, 1 + i, lineItem.EndUser.Id);
 
 				mmd.PutField(WebSalesOrderFields.SO_qty_ordered, 1 + i, lineItem.QuantityOrdered.ToString());
 				mmd.PutField(WebSalesOrderFields.SO_uom, 1 + i, lineItem.UnitOfMeasure);
 
-				ulong invItemDMA = DmaManagement.GetInventoryItemDMA(pws, lineItem.InventoryItem.Id);
-				mmd.PutRelation(WebSalesOrderFields.SO_inventory, 1 + i, invItemDMA);
+				ulong inventoryItemDMA = DmaManagement.GetInventoryItemDMA(pws, lineItem.InventoryItem.Id);
+				mmd.PutRelation(WebSalesOrderFields.SO_inventory, 1 + i, inventoryItemDMA);
 				mmd.PutField(WebSalesOrderFields.SO_inventory, 1 + i, lineItem.InventoryItem.Id);
 
 				mmd.PutField(WebSalesOrderFields.SO_howpak, 1 + i, lineItem.Packaging);
