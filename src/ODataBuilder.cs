@@ -1038,7 +1038,6 @@ namespace WebServices
                                         Target = targetFE.EdmEntityType,
                                         TargetMultiplicity = EdmMultiplicity.ZeroOrOne
                                     });
-
                                 }
                             }
                         }

@@ -36,7 +36,6 @@ namespace WebServices.Models
 		/// (selfIndex-- holds B back), then Same when B meets B. A line whose InventoryItem is null
 		/// on either side adds no entry. Differing ids where neither is BOX also add no entry. The
 		/// walk stops at the end of the shorter list.
-
 		/// </summary>
 		public static JArray GetDiff(this SalesOrder self, SalesOrder fullOrder)
 		{

@@ -204,7 +204,6 @@ namespace WebServices.Services
             var customer = new NameEntity();
 
             if (Strings.CheckFlagString(arMMD.GetFieldString(AccountsReceivableFields.Fields.FlagString, 1), "C"))
-
             {
                 customer.IsDealer = true;
             }

@@ -51,7 +51,6 @@ namespace WebServices.Services
                     {
                         using (Image image = Image.FromStream(source, false, true))
                             image.Save(png, ImageFormat.Png);
-
                         ImageScanningService.FillData(imageMMD, png.ToArray(), request.Name, request.Description, "png");
 
                     }

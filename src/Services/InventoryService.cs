@@ -223,7 +223,6 @@ namespace WebServices.Services
                         if (uom == "L" && soldBy > 0)
                         {
                             qty += (long)Math.Floor(qty_loct / soldBy);
-
                         }
                         else
                             qty += (long)Math.Floor(qty_loct);

@@ -250,7 +250,6 @@ namespace WebServices.Services
 
 
             ulong customerDMA = DmaManagement.GetNameDMA(pws, disassociateName.CustomerID);
-
             if (customerDMA == 0)
                 return Responses.CreateError("Customer ID required.");
 

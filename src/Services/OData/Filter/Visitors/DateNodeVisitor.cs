@@ -48,7 +48,6 @@ namespace WebServices.Services.OData.Filter.Visitors
                             var baseDate = new System.DateTime(1900, 1, 1);
                             var dayOffset = TimeSpan.FromDays(days);
                             var date = baseDate + dayOffset;
-
                             return (Date)date;
                         }
                         // Reached when the name is in neither map or when elastic text fails to
