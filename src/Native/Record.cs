@@ -75,7 +75,7 @@ namespace WebServices.Native
 			public unsafe static extern ulong ixstep(ushort dbcur, IntPtr handle, byte* key, short step);
 
 			[DllImport("Record.dll", EntryPoint = "sumin", CallingConvention = CallingConvention.Cdecl)]
-			public unsafe static extern byte* sumin(ushort handle, ulong pos, uint bytes, byte* buffer);
+			public unsafe static extern byte* sumin(ushort dbcur, ulong pos, uint bytes, byte* buffer);
 
 		}
 	}

@@ -10,13 +10,13 @@ namespace WebServices.Native
 {
 	internal static class SedInv
 	{
-		public static void GetLotCommitted(IntPtr lotMMD, out double comitted)
+		public static void GetLotCommitted(IntPtr lotMMD, out double committed)
 		{
 			unsafe
 			{
-				fixed (double* committed = &comitted)
+				fixed (double* committedPtr = &committed)
 				{
-					Native.get_lot_committedf(0, lotMMD, committed,
+					Native.get_lot_committedf(0, lotMMD, committedPtr,
 						null, null, null, null, null, null, null, null, null, null);
 				}
 			}

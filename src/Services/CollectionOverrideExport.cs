@@ -70,7 +70,7 @@ namespace WebServices.Services
             };
             classDecl.Members.Add(autoCreate);
 
-            ushort Primdb = Db.GetThreadDbCur();
+            ushort primdb = Db.GetThreadDbCur();
             foreach (KeyValuePair<string, FileEntry> type in entityTypes)
             {
                 FileEntry fileEntry = type.Value;
@@ -82,13 +82,13 @@ namespace WebServices.Services
 
                 for (ulong recordDma = fileEntry.MasterLinkDMA; recordDma != 0; )
                 {
-                    MasterListElement masterList = MasterListElement.GetMLE(Primdb, recordDma);
+                    MasterListElement masterList = MasterListElement.GetMLE(primdb, recordDma);
                     if (masterList.ML_rcdDMA != 0)
                     {
                         ManagedMMD pMMD = default;
                         try
                         {
-                            pMMD = ManagedMMD.GetMMD(Primdb, masterList.ML_rcdDMA);
+                            pMMD = ManagedMMD.GetMMD(primdb, masterList.ML_rcdDMA);
 
                             foreach (var prop in fileEntry.ElasticProperties.Values)
                             {
@@ -144,17 +144,17 @@ namespace WebServices.Services
                 };
                 autoSet.Parameters.Add(new CodeParameterDeclarationExpression(typeof(Dictionary<string, TableOverrideInfo>), "overrides"));
 
-                var o = "tableOverride";
-                var unsusedVariable = new CodeVariableReferenceExpression(o);
+                var tableOverrideName = "tableOverride";
+                var tableOverrideVariable = new CodeVariableReferenceExpression(tableOverrideName);
                 var overrides = new CodeArgumentReferenceExpression("overrides");
-                autoSet.Statements.Add(new CodeVariableDeclarationStatement(typeof(TableOverrideInfo), o));
+                autoSet.Statements.Add(new CodeVariableDeclarationStatement(typeof(TableOverrideInfo), tableOverrideName));
                 var ifStatement = new CodeConditionStatement(
                     new CodeBinaryOperatorExpression(
                         new CodeMethodInvokeExpression(
                             overrides,
                             "TryGetValue",
                             new CodePrimitiveExpression(fileEntry.Name),
-                            new CodeDirectionExpression(FieldDirection.Out, unsusedVariable)
+                            new CodeDirectionExpression(FieldDirection.Out, tableOverrideVariable)
                         ),
                         CodeBinaryOperatorType.ValueEquality,
                         new CodePrimitiveExpression(false)
@@ -162,7 +162,7 @@ namespace WebServices.Services
                 );
                 ifStatement.TrueStatements.Add(
                     new CodeAssignStatement(
-                        unsusedVariable,
+                        tableOverrideVariable,
                         new CodeObjectCreateExpression(
                             typeof(TableOverrideInfo),
                             new[]
@@ -178,7 +178,7 @@ namespace WebServices.Services
                             overrides,
                             new CodePrimitiveExpression(fileEntry.Name)
                         ),
-                        unsusedVariable
+                        tableOverrideVariable
                     )
                 );
                 autoSet.Statements.Add(ifStatement);
@@ -199,7 +199,7 @@ namespace WebServices.Services
                     autoSet.Statements.Add(
                         new CodeExpressionStatement(
                             new CodeMethodInvokeExpression(
-                                unsusedVariable,
+                                tableOverrideVariable,
                                 "AddPropertyOverride",
                                 new CodePrimitiveExpression(prop.FieldName),
                                 new CodeObjectCreateExpression(
@@ -225,7 +225,7 @@ namespace WebServices.Services
                          autoSet.Statements.Add(
                             new CodeExpressionStatement(
                                 new CodeMethodInvokeExpression(
-                                    unsusedVariable,
+                                    tableOverrideVariable,
                                     "AddPropertyOverride",
                                     new CodePrimitiveExpression(prop.RelationName),
                                     new CodeObjectCreateExpression(

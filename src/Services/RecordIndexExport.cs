@@ -105,14 +105,14 @@ namespace WebServices.Services
         public static void Export(Dictionary<string,FileEntry> entityTypes, string filePath)
         {
             // Namespace of the generated file; the imports are emitted as using directives for it.
-            CodeNamespace fileIndicesNamespace = new CodeNamespace("Belrelor.Records.FieldIndices");
-            fileIndicesNamespace.Imports.Add(new CodeNamespaceImport("System"));
-            fileIndicesNamespace.Imports.Add(new CodeNamespaceImport("System.Collections.Generic"));
-            fileIndicesNamespace.Imports.Add(new CodeNamespaceImport("System.Linq"));
+            CodeNamespace fieldIndicesNamespace = new CodeNamespace("Belrelor.Records.FieldIndices");
+            fieldIndicesNamespace.Imports.Add(new CodeNamespaceImport("System"));
+            fieldIndicesNamespace.Imports.Add(new CodeNamespaceImport("System.Collections.Generic"));
+            fieldIndicesNamespace.Imports.Add(new CodeNamespaceImport("System.Linq"));
 
             // Built from the runtime type, so generated parameters name ManagedMMD by its full
             // name and its namespace needs no import.
-            CodeTypeReference manangeRecordTypeReference = new CodeTypeReference(typeof(Belrelor.ManagedMMD));
+            CodeTypeReference managedRecordTypeReference = new CodeTypeReference(typeof(Belrelor.ManagedMMD));
 
             foreach (var fileEntry in entityTypes.Values)
             {
@@ -126,7 +126,7 @@ namespace WebServices.Services
                 // to three nested classes.
                 var recordEntryType = new CodeTypeDeclaration(recordName + "Fields");
                 recordEntryType.Attributes = MemberAttributes.Public|MemberAttributes.Static;
-                fileIndicesNamespace.Types.Add(recordEntryType);
+                fieldIndicesNamespace.Types.Add(recordEntryType);
 
                 // Shared by the fixed, elastic and relation loops of one record, so a name seen in
                 // any of them gets a numeric suffix in later ones. The first use stores 2 and
@@ -182,13 +182,13 @@ namespace WebServices.Services
                         };
                         // Generated methods take the record as a parameter, so they act on
                         // whichever record instance the caller supplies.
-                        getter.Parameters.Add(new CodeParameterDeclarationExpression(manangeRecordTypeReference, "record"));
+                        getter.Parameters.Add(new CodeParameterDeclarationExpression(managedRecordTypeReference, "record"));
                         var setter = new CodeMemberMethod
                         {
                             Attributes = MemberAttributes.Public | MemberAttributes.Static,
                             Name = "Set" + readableName,
                         };
-                        setter.Parameters.Add(new CodeParameterDeclarationExpression(manangeRecordTypeReference, "record"));
+                        setter.Parameters.Add(new CodeParameterDeclarationExpression(managedRecordTypeReference, "record"));
                         setter.Parameters.Add(new CodeParameterDeclarationExpression(fieldCodeDomType, "value"));
 
                         // Codes 8 and 18 map to string and are read with GetFixedString, which
@@ -363,14 +363,14 @@ namespace WebServices.Services
             // All record classes go into one namespace in one compile unit, which the C# provider
             // turns into source text.
             var compileUnit = new CodeCompileUnit();
-            compileUnit.Namespaces.Add(fileIndicesNamespace);
-            CSharpCodeProvider codeProvider3 = new CSharpCodeProvider();
+            compileUnit.Namespaces.Add(fieldIndicesNamespace);
+            CSharpCodeProvider codeProvider = new CSharpCodeProvider();
 
             // Passing false replaces any existing file at the path instead of appending to it.
             using (StreamWriter writer = new StreamWriter(filePath, false))
             using (IndentedTextWriter indentedTextWriter = new IndentedTextWriter(writer, "   "))
             {
-                codeProvider3.GenerateCodeFromCompileUnit(compileUnit, indentedTextWriter, new CodeGeneratorOptions());
+                codeProvider.GenerateCodeFromCompileUnit(compileUnit, indentedTextWriter, new CodeGeneratorOptions());
                 indentedTextWriter.Flush();
                 // Returning inside the using blocks still disposes both writers, which closes the
                 // file.
