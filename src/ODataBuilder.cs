@@ -466,6 +466,15 @@ namespace WebServices
         }
 
         /// <summary>
+        /// The non-nullable EDM type of a stored field-type code, or null for an unmapped code.
+        /// </summary>
+        private static IEdmTypeReference FieldTypeToEdmTypeReference(int fType)
+        {
+            var kind = FieldTypeToEdmType(fType);
+            return kind == EdmPrimitiveTypeKind.None ? null : EdmCoreModel.Instance.GetPrimitive(kind, false);
+        }
+
+        /// <summary>
         /// Gives the readable type name written into each fixed field's Type entry in the JSON
         /// layout. It uses the same low-seven-bit mask and the same cases as FieldTypeToEdmType, so
         /// 136 is written as String.
@@ -652,8 +661,7 @@ namespace WebServices
                             // With neither an enum nor a public type, FieldTypeToEdmType decides;
                             // for example a stored type 6 yields a non-nullable Double, and an
                             // unmapped code yields no type, so the field is left out below.
-                            var kind = FieldTypeToEdmType(fixedField.FieldType);
-                            fixedField.PublicType = kind == EdmPrimitiveTypeKind.None ? null : EdmCoreModel.Instance.GetPrimitive(kind, false);
+                            fixedField.PublicType = FieldTypeToEdmTypeReference(fixedField.FieldType);
                         }
                         // CustomGetValue and CustomSetValue let readers and writers use the
                         // override's conversion, such as the 10000 scaling on Onhand, instead of
@@ -670,8 +678,7 @@ namespace WebServices
                         // definition, so a field named Onhand on a table with no rules would be
                         // exposed as its raw stored integer type, and one of an unmapped code not
                         // at all.
-                        var kind = FieldTypeToEdmType(fixedField.FieldType);
-                        fixedField.PublicType = kind == EdmPrimitiveTypeKind.None ? null : EdmCoreModel.Instance.GetPrimitive(kind, false);
+                        fixedField.PublicType = FieldTypeToEdmTypeReference(fixedField.FieldType);
                         fixedField.PublicName = fixedField.FieldName;
                     }
 
