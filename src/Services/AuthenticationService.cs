@@ -78,12 +78,6 @@ namespace WebServices.Services {
 						return null;
 					return claimsPrincipal;
 				}
-				catch (SecurityTokenExpiredException) {
-					return null;
-				}
-				catch (SecurityTokenInvalidSigningKeyException) {
-					return null;
-				}
 				catch (SecurityTokenException) {
 					return null;
 				}
@@ -102,12 +96,6 @@ namespace WebServices.Services {
 					if (userId == null || revokeId == null || IsRevoked(userId.Value, revokeId.Value))
 						return null;
 					return claimsPrincipal;
-				}
-				catch (SecurityTokenExpiredException) {
-					return null;
-				}
-				catch (SecurityTokenInvalidSigningKeyException) {
-					return null;
 				}
 				catch (SecurityTokenException) {
 					return null;
